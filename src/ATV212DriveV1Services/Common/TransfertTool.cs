@@ -1,0 +1,565 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Xml;
+using ArchitectureLayer;
+using ArchitectureLayer.Architecture.Attributes;
+using ArchitectureLayer.Services;
+using ATV212ParameterManager;
+using CommunicationService;
+using DD.FM.Architecture;
+using DD.PM.Architecture;
+using DD.SysDev.Architecture;
+using GUIDeviceLibrary.Architecture;
+using ParametersManager.Valorizations.Attributes;
+using ParametersManager.Valorizations.Parameters;
+using ParametersManager.Valorizations.Groups;
+using System.Xml.Serialization;
+
+namespace ATV212DriveV1Services.Common
+{
+    public class TransfertTool 
+    {
+        protected Int16Attribute progressBarValueAttribute;
+        protected readonly DeviceBrick systemDevice;
+        protected readonly IDeviceBrick device;
+        
+        public const int _UserChoiceIndex = 0;
+        protected XmlElement onProgressElement;
+        protected XmlDocument progressDocument;
+        protected const string TITLE_ATTRIBUTE_NAME = "title";
+        protected const string PERCENT_ATTRIBUTE_NAME = "percent";
+
+        protected ushort previousCMI;
+        protected IParameter FD01_Param;
+        protected IParameter F701_Param;
+
+        private string F701HexValue;
+        private int FB58IntVal;
+
+
+        protected ICommunicationService communicationService = null;
+        protected IATV212ParameterManagerPort ATV212ParamMng;
+
+        public ICommunicationService CommunicationService
+        {
+            get { return communicationService; }
+        }
+        
+        private List<string> F701DependentParams;
+        private IParameter paramFB58;
+        private IParameter paramF807;
+        private IParameter paramCMod;
+        private IParameter paramFMod;
+        List<IParameter> F701RelatedParams;
+        private string FB58Value;
+
+        private IAttribute isFromUpload;
+        private IAttribute isFromUploadDone;
+
+        private const string _FunctionNameDisplayComplexDialogBox = "DisplayComplexDialogBox";
+        private const string _ErrorMsgCanNotGetAFunctionsManagerBrick = "{0}-{1} : can not get a functions manager brick";
+        private const string _TransferInterruptionDangerScreenGuiId = "TransferInterruptionDangerScreen";
+        
+        protected IDeviceBrick GetRootDevice(DeviceBrick deviceBrick)
+        {
+            IDeviceBrick rootDevice = deviceBrick;
+
+            while (rootDevice.ParentDevice != null && rootDevice.ParentDevice != rootDevice)
+                rootDevice = rootDevice.ParentDevice;
+
+            return rootDevice;
+        }
+
+        public bool GetCommunicationServiceInstance()
+        {
+            IAttribute att = connexionId;
+
+            if (communicationService == null)
+            {
+                communicationService = ServiceToolsFactory.ServiceToolsFactory.GetCommonServiceToolsInstance(device);
+            }
+            return communicationService != null;
+        }
+
+        private IAttribute connexionId;
+
+        public void Disconnect()
+        {
+            if (communicationService != null)
+            {
+                communicationService.Disconnect();
+            }
+            communicationService = null;
+        }
+
+        public bool LaunchUploadFromGroup(IGroup group)
+        {
+            return LaunchUploadFromGroup(group, "");
+        }
+
+        public bool LaunchUploadFromGroup(IGroup group, string progressTitle)
+        {
+            IList<IParameter> readedList = group.GetParameters();
+            return UploadListByMultipleRead(readedList, progressTitle);
+        }
+
+        public bool UploadListByMultipleRead(IList<IParameter> parameters, string progressTitle)
+        {
+            bool res = true;
+            Dictionary<IParameter, ushort> readValues = new Dictionary<IParameter, ushort>();
+            if (parameters == null || parameters.Count < 1)
+                return false;
+            int parametersCount = parameters.Count;
+            ushort value = 0;
+            foreach (IParameter param in parameters)
+            {
+                if (F701DependentParams.Contains(param.Id))
+                {
+                    if (!F701RelatedParams.Contains(param))
+                        F701RelatedParams.Add(param);
+                }
+                ushort valueTest = 0;
+                res = communicationService.ReadParameter(param, ref valueTest);
+                if (res)
+                {
+                    value++;
+                    IAttribute attributeParamValue = param.GetAttribute("Value");
+
+                    //Dissociate Value and Display Value
+                    if (param.Id.Equals("UL") || param.Id.Equals("LL"))
+                    {
+                        IAttribute attributeParamDisplayValue = param.GetAttribute("DisplayValue");
+                        if (attributeParamDisplayValue != null)
+                        {
+                            double displayVal = (double)valueTest / 10;
+                            attributeParamDisplayValue.ChangeFrom(this, displayVal);
+                        }
+                    }
+                    if (attributeParamValue != null)
+                    {
+                        attributeParamValue.ChangeFrom(this, valueTest);
+                    }
+
+                    if (param.Id.Equals("F701"))
+                    {
+                        this.F701HexValue = param.GetAttribute("Value").AsHexString();
+                    }
+
+                    if (progressTitle != "")
+                        NotifyProgress(progressTitle, (uint)parametersCount, value);
+                }
+
+                else
+                {
+                    param.GetAttribute("Value").GetProperty("ReadOnly").ChangeFrom(this, true);
+                }
+            }
+
+            if (F701HexValue.Equals("0"))
+            {
+                if (this.isFromUpload != null && this.isFromUploadDone != null)
+                {
+                    if (isFromUploadDone.AsBoolean() == true)
+                    {
+                        isFromUpload.ChangeFrom(this, true);
+                    }
+                    else
+                    {
+                        isFromUpload.ChangeFrom(this, false);
+                    }
+                   
+                    foreach (IParameter param in this.F701RelatedParams)
+                    {
+                        ushort readValue = 0;
+                        IAttribute attributeParamMaxValue = param.GetAttribute("MaxValue");
+                        IAttribute attributeParamMinValue = param.GetAttribute("MinValue");
+                        IAttribute attributeParamDefaltValue = param.GetAttribute("FactoryValue");
+                        // Add condition for checking whether param have MaxValue &MinValue
+                        if (attributeParamMaxValue != null && attributeParamMinValue != null && attributeParamDefaltValue != null)
+                        {
+                            if (param.Id.Equals("tHr") || param.Id.Equals("F173"))
+                            {
+                                attributeParamMinValue.ChangeFromString(this, "10");
+                                attributeParamMaxValue.ChangeFromString(this, "100");
+                                attributeParamDefaltValue.ChangeFromString(this, "100");
+                            }
+                            else if(param.Id.Equals("F185") || param.Id.Equals("F601"))
+                            {
+                                attributeParamMinValue.ChangeFromString(this, "10");
+                                attributeParamMaxValue.ChangeFromString(this, "110");
+                                attributeParamDefaltValue.ChangeFromString(this, "110");
+                            }
+                            else if (param.Id.Equals("F251"))
+                            {
+                                attributeParamMinValue.ChangeFromString(this, "0");
+                                attributeParamMaxValue.ChangeFromString(this, "100");
+                                attributeParamDefaltValue.ChangeFromString(this, "50");
+                            }
+                            else if (param.Id.Equals("F611"))
+                            {
+                                attributeParamMinValue.ChangeFromString(this, "0");
+                                attributeParamMaxValue.ChangeFromString(this, "100");
+                                attributeParamDefaltValue.ChangeFromString(this, "0");
+                            }
+                        }
+
+                        res = communicationService.ReadParameter(param, ref readValue);
+
+                        IAttribute attributeParamUnitId = param.GetAttribute("UnitId");
+                        IAttribute attributeParamDecimalNb = param.GetAttribute("DecimalNb");
+                        if (attributeParamUnitId != null && attributeParamDecimalNb != null)
+                        {
+                            attributeParamUnitId.ChangeFrom(this, "%");
+                            attributeParamDecimalNb.ChangeFrom(this, "0");
+                        }
+
+                        if (res)
+                        {
+                            param.GetAttribute("Value").ChangeFrom(this, readValue);
+                        }
+
+                    }
+                }
+            }
+            else if (F701HexValue.Equals("1"))
+            {
+                if (this.isFromUpload != null && this.isFromUploadDone != null)
+                {
+                    if (isFromUploadDone.AsBoolean() == true)
+                    {
+                        isFromUpload.ChangeFrom(this, true);
+                    }
+                    else
+                    {
+                        isFromUpload.ChangeFrom(this, false);
+                    }
+                }
+                foreach (IParameter param in this.F701RelatedParams)
+                {
+                    ushort readValue = 0;                    
+                    IAttribute attributeParamValue = param.GetAttribute("Value");
+                    IAttribute attributeParamUnitId = param.GetAttribute("UnitId");
+                    IAttribute attributeParamDecimalNb = param.GetAttribute("DecimalNb");
+                    if (attributeParamUnitId != null && attributeParamDecimalNb != null)
+                    {
+                        attributeParamUnitId.ChangeFrom(this, "A");
+                        attributeParamDecimalNb.ChangeFrom(this, "2");
+                    }
+                    if (attributeParamValue != null)
+                    {
+                        res = communicationService.ReadParameter(param, ref readValue);
+                        string oldValue = attributeParamValue.AsString();
+                        double val = readValue;
+                        if (res)
+                        {
+                            val = (val * FB58IntVal) / 10d;
+                            attributeParamValue.ChangeFrom(this, Math.Round(val));
+                        }
+                    }
+                }
+            }
+            return res;
+        }
+        public void UpdateCommParameters(bool toSet, bool fromInactive)
+        {
+            if (paramF807 != null)
+            {
+                IAttribute attValue = paramF807.GetAttribute("Value");
+                if (attValue != null)
+                {
+                    attValue.ChangeFromHexString(this, "0");
+                    if (fromInactive)
+                    {
+                        attValue.ChangeFromHexString(this, "1");
+                    }
+                }
+                if (toSet)
+                {
+                    paramF807.GetAttribute("Value").GetProperty("ReadOnly").ChangeFrom(this, true);
+                }
+                else
+                {
+                    paramF807.GetAttribute("Value").GetProperty("ReadOnly").ChangeFrom(this, false);
+                }
+            }
+        }
+
+        public bool LaunchDownloadFromGroup(IGroup group, string progressTitle)
+        {
+            bool res = true;
+            IList<IParameter> writeList = group.GetParameters();
+            if (writeList == null || writeList.Count < 1)
+                return false;
+            int parametersCount = writeList.Count;
+
+            ushort currentParameter = 0;
+            ushort value = 0;
+
+            foreach (IParameter param in writeList)
+            {
+                if (param.Id.Equals("F802"))
+                    continue;
+                currentParameter++;
+
+                //write special parameters
+                if (this.F701DependentParams.Contains(param.Id))
+                {
+                    if (F701_Param != null)
+                    {
+                        IAttribute attributeParamValue = param.GetAttribute("Value");
+                        this.F701HexValue = this.F701_Param.GetAttribute("Value").AsHexString();
+                        if (this.F701HexValue.Equals("1"))
+                        {
+                            double val = 0;
+                            bool b = Double.TryParse(attributeParamValue.AsString(), out val);
+                            int f = 0;
+                            int.TryParse(this.FB58Value, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out f);
+                            if (b)
+                            {
+                                val = ((val * 100 / (f * 10)));
+                                value = (ushort)Math.Round(val);
+                            }
+                            res = WriteParameter(param, value,true);
+                        }
+                        else
+                        {
+                            res = WriteParameter(param, ATV212ParameterManagerBrick.ConvertToUInt16(attributeParamValue), true);
+                        }
+                    }
+                }
+
+                else
+                {
+                    res = communicationService.WriteParameter(param, ATV212ParamMng.GetValueAsInt(param.Id));
+                }
+
+
+                if (res)
+                {
+                    NotifyProgress(progressTitle, (uint)parametersCount, currentParameter);
+                }
+            }
+
+            return res;
+        }
+
+        public bool LaunchUploadFromList(IList<IParameter> parameterList)
+        {
+            bool res = false;
+            foreach (IParameter param in parameterList)
+            {
+                ushort paramValue = 0;
+                res = communicationService.ReadParameter(param, ref paramValue);
+                if (res)
+                {
+                    IAttribute value = param.GetAttribute("Value");
+                    if (value != null)
+                    {
+                        if (!Object.Equals(value.AsBytes(), paramValue))
+                        {
+                            value.ChangeFrom(this, paramValue);
+                        }
+                    }
+                }
+            }
+            return res;
+        }
+
+        public bool SaveToEEPROM()
+        {
+            ushort value = 0;
+            if (communicationService.ReadParameter("CMI", ref value) == false)
+                return false;
+            int eepromBitField = 1;
+
+            value = (ushort)(value | (ushort)Math.Pow(2, eepromBitField));
+
+            return communicationService.WriteParameter("CMI", value);
+        }
+
+        public bool SendFactorySetting(int value)
+        {
+            ushort factoryCode = (ushort)value;
+            if (communicationService == null)
+            {
+                GetCommunicationServiceInstance();
+            }
+            return communicationService.WriteParameter("tyP", factoryCode);
+        }
+
+        public bool WriteParameter(IParameter param, ushort value, bool saveEEPROM)
+        {
+            return WriteParameter(param.Id, value, true, saveEEPROM);
+        }
+
+        public bool WriteParameter(string param, ushort value, bool withLock, bool saveEEPROM)
+        {
+            return communicationService.WriteParameter(param, value);
+        }
+
+        public bool ReadParameter(IParameter param, ref ushort value)
+        {
+            return communicationService.ReadParameter(param, ref value);
+        }
+
+        public bool ReadParameter(string paramName, ref ushort value)
+        {
+            bool res = false;
+            if (communicationService != null)
+            {
+                res = communicationService.ReadParameter(paramName, ref value);
+            }
+            return res;
+        }
+
+
+        public bool Lock()
+        {
+            bool res = false;
+            try
+            {
+                ushort cmiValue = 0;
+                res = communicationService.ReadParameter("CMI", ref cmiValue);
+                if (!res)
+                {
+                    return false;
+                }
+
+                SetBits(ref cmiValue, 9, true);
+                res = communicationService.WriteParameter("CMI", cmiValue);
+                if (!res)
+                {
+                    return false;
+                }
+
+                previousCMI = cmiValue;
+
+            }
+            catch (Exception)
+            {
+                res = false;
+            }
+            return res;
+        }
+
+        public bool Unlock()
+        {
+            bool res = false;
+
+            try
+            {
+                ushort cmiValue = previousCMI;
+
+                res = communicationService.ReadParameter("CMI", ref cmiValue);
+                if (!res)
+                {
+                    return false;
+                }
+
+                SetBits(ref cmiValue, 9, false);
+
+                res = communicationService.WriteParameter("CMI", cmiValue);
+
+                previousCMI = cmiValue;
+
+            }
+            catch (Exception)
+            {
+                res = false;
+            }
+            return res;
+        }
+
+
+        protected void NotifyProgress(string title, uint total, uint current)
+        {
+            ushort percent = 0;
+            if (current >= total)
+            {
+                percent = 100;
+            }
+            else
+            {
+                // Percentage of current progress
+                percent = (ushort)((current * 100) / total);
+            }
+            
+            progressBarValueAttribute.ChangeFrom(this, percent.ToString());
+            if (title != "")
+            {
+                onProgressElement.Attributes[TITLE_ATTRIBUTE_NAME].Value = title;
+                onProgressElement.Attributes[PERCENT_ATTRIBUTE_NAME].Value = percent.ToString(System.Globalization.CultureInfo.InvariantCulture);
+
+                device.Kernel.ServicesManager.NotifyEvent("OnProgress", progressDocument.InnerXml);
+            }
+        }
+
+        public bool CallPauseConnectService()
+        {
+            bool res = false;
+
+            if (device != null && device.Kernel.ServicesManager.SynchronousServiceRegistered("PauseConnect"))
+            {
+                object[] results = device.Kernel.ServicesManager.ExecuteInternalService("PauseConnect");
+                if (results != null && results.Length != 0)
+                {
+                    res = (bool)results[0];
+                }
+            }
+            return res;
+        }
+        public void ResetProtocolTimeout()
+        {
+            IDeviceBrick serviceDevice = device.ParentDevice;
+            if (serviceDevice != null)
+            {
+                serviceDevice.ProtocolsManager.SetTimeoutFlag(false);
+                
+            }
+        }
+        public bool CallContinueConnectService()
+        {
+            bool res = false;
+
+            if (device != null && device.Kernel.ServicesManager.SynchronousServiceRegistered("ContinueConnect"))
+            {
+                object[] results = device.Kernel.ServicesManager.ExecuteInternalService("ContinueConnect");
+                if (results != null && results.Length != 0)
+                {
+                    res = (bool)results[0];
+                }
+            }
+            return res;
+        }
+        private static void SetBits(ref ushort pWord, int pIndex, bool pVal)
+        {
+            ushort mask = (ushort)Math.Pow(2, pIndex);
+
+            if (pIndex < 0 || pIndex > 16)
+            {
+                throw new ArgumentException("End bit is out of range.", "pIndex");
+            }
+            if (pVal && ((pWord & mask) != mask))
+            {
+                // Set bit
+                pWord = (ushort)(pWord | mask);
+            }
+            else if (pVal == false && ((pWord & mask) == mask))
+            {
+                // We need to remove the bit
+                pWord = (ushort)(pWord ^ mask);
+            }
+        }
+
+        private static bool GetBits(ref ushort pWord, int pIndex)
+        {
+            ushort mask = (ushort)Math.Pow(2, pIndex);
+            if (pIndex < 0 || pIndex > 16)
+            {
+                throw new ArgumentException("End bit is out of range.", "pIndex");
+            }
+            return (pWord & mask) == mask;
+        }
+    }
+}

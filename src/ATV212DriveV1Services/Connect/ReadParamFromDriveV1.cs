@@ -1,0 +1,34 @@
+using ArchitectureLayer.Architecture.Attributes;
+using ATV212DriveV1Services.Common;
+using DD.PM.Architecture;
+using DD.SysDev.Architecture;
+using ParametersManager.Valorizations.Attributes;
+using ProtocolsManager.Messages;
+
+namespace ATV212DriveV1Services.Connect
+{
+    [DefaultService(true)]
+    public class ReadParamFromDriveV1 : TransfertService
+    {
+        public ReadParamFromDriveV1(IDeviceBrick serviceOwner)
+            : base("ReadSynchronizedParameter", serviceOwner)
+        {
+        }
+
+        private static SystemDeviceBrick GetSystemDevice(IDeviceBrick device)
+        {
+            IDeviceBrick rootDevice = device;
+
+            while (rootDevice.ParentDevice != null)
+            {
+                rootDevice = rootDevice.ParentDevice;
+            }
+            return (SystemDeviceBrick)rootDevice;
+        }
+        
+        protected override object[] DoExecute(params object[] arguments)
+        {
+            return new object[]{true};
+        }
+    }
+}
