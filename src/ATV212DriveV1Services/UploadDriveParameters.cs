@@ -28,6 +28,7 @@ namespace ATV212DriveV1Services
         
         private IParameter paramF701 = null;
         private String F701Value;
+        private ushort m_ushortValue;
 
         public UploadDriveParameters(IDeviceBrick serviceOwner)
             : base("UploadDriveParameters", serviceOwner)
@@ -91,7 +92,7 @@ namespace ATV212DriveV1Services
                 }                
 
                 
-                    bCommandSucceed = this.transfertTool.UploadParameter(iParameter, ref m_ushortValue);
+                    bCommandSucceed = this.transfertTool.ReadParameter(iParameter, ref m_ushortValue);
                     //process F701 to show hex value
                     if (iParameter.Id.Equals("F701"))
                     {
@@ -113,6 +114,7 @@ namespace ATV212DriveV1Services
                 
                     if (bCommandSucceed)
                     {
+                        iParameter.GetAttribute("Value").ChangeFrom(this, this.m_ushortValue);
                         if (iParameter.Id.Equals("tHr") || iParameter.Id.Equals("F173") || iParameter.Id.Equals("F185") || iParameter.Id.Equals("F251")||iParameter.Id.Equals("F601")|| iParameter.Id.Equals("F611"))
                         {
                             if (F701Value.Equals("1"))
@@ -154,6 +156,27 @@ namespace ATV212DriveV1Services
                     transfertTool.Disconnect();
             }
             return new object[] { bCommandSucceed };
+        }
+
+        /// <summary>
+        /// F701 turned to 1: each F701-dependent parameter gets unit A, 2 decimals and the drive's
+        /// value times FB58 / 10, as the F701 = 1 branch of the multiple read does.
+        /// </summary>
+        private void UpdateF701DependentParams(string fb58Value)
+        {
+            double fb58 = 0;
+            double.TryParse(fb58Value, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out fb58);
+            foreach (string paramId in this.F701DependentParams)
+            {
+                IParameter param = this.ATV212ParamMng.GetParameter(paramId);
+                ushort readValue = 0;
+                if (param != null && this.transfertTool.ReadParameter(param, ref readValue))
+                {
+                    param.GetAttribute("UnitId").ChangeFrom(this, "A");
+                    param.GetAttribute("DecimalNb").ChangeFrom(this, "2");
+                    param.GetAttribute("Value").ChangeFrom(this, Math.Round(readValue * fb58 / 10d));
+                }
+            }
         }
 
         public override void EndExecute()

@@ -3,9 +3,7 @@ using ArchitectureLayer.Architecture.Attributes;
 using ArchitectureLayer.Services;
 using ATV212ParameterManager;
 using CommunicationService;
-using DD.PM.Architecture;
 using DD.SysDev.Architecture;
-using FunctionsManager;
 using ParametersManager.Architecture;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Parameters;
@@ -36,6 +34,13 @@ namespace ATV212DriveV1Services.Command
 
             ParametersManagerBrick extractDataParameterModel = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(DEVICE_MODULE_PROVIDER);
 
+            // Both paths are environment attributes: the command panel follows the device state.
+            if (firstLoop)
+            {
+                ATBResetCommandAllowed = (BooleanAttribute)moduleDeviceParameterModel.GetElement(COMMAND_PANEL_RESET_ALLOWED_ATTRIBUTE_PATH);
+                firstLoop = false;
+            }
+            ATBResetCommandAllowed.ChangeFrom(this, moduleDeviceParameterModel.GetElement(STATE_FAULT_RESET_ALLOWED_ATTRIBUTE_PATH).AsBoolean());
 
             bool runInfiniteLoop = true;
 

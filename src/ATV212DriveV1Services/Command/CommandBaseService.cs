@@ -13,10 +13,8 @@ using DD.SysDev.Architecture;
 using ArchitectureLayer.Services;
 using System.Threading;
 using DD.FM.Architecture;
-using ArchitectureLayer.Services.Events;
 using ParametersManager.Valorizations.Attributes;
 using ATV212DriveV1Services.Common;
-using DD.SysDev.System;
 
 namespace ATV212DriveV1Services.Command
 {
@@ -56,10 +54,10 @@ namespace ATV212DriveV1Services.Command
             // Each lookup runs once per service instance, so every subclass holds its own
             // references. A path that is not found leaves the field null, which the Send helpers
             // check before use.
-            commandForward = systemDevice.extraDataParametersManager.GetAttribute("MDL#Environment|CFG#ATVCommandState|PRM#Command_Forward|ATB#command.state");
-            commandReverse = systemDevice.extraDataParametersManager.GetAttribute("MDL#Environment|CFG#ATVCommandState|PRM#Command_Reverse|ATB#command.state");
-            stateF311 = systemDevice.extraDataParametersManager.GetAttribute("MDL#Environment|CFG#ATVCommandState|PRM#State_F311State|ATB#command.label");
-            commandMotor2 = systemDevice.extraDataParametersManager.GetAttribute("MDL#Environment|CFG#ATVCommandState|PRM#State_Motor2Allowed|ATB#command.state");
+            commandForward = systemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#ATVCommandState|PRM#Command_Forward|ATB#command.state");
+            commandReverse = systemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#ATVCommandState|PRM#Command_Reverse|ATB#command.state");
+            stateF311 = systemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#ATVCommandState|PRM#State_F311State|ATB#command.label");
+            commandMotor2 = systemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#ATVCommandState|PRM#State_Motor2Allowed|ATB#command.state");
 
             // The handler is attached only when the F311 attribute exists. It keeps the forward
             // and reverse attributes in step with F311 even while no service is executing.
@@ -204,7 +202,7 @@ namespace ATV212DriveV1Services.Command
             ushort CmdVal = 0;
             if (systemDevice != null)
             {
-                IAttribute CmdValSetPoint = systemDevice.extraDataParametersManager.GetAttribute("MDL#Environment|CFG#ATVCommandState|PRM#Command_Value|ATB#command.value");
+                IAttribute CmdValSetPoint = systemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#ATVCommandState|PRM#Command_Value|ATB#command.value");
 
                 if (CmdValSetPoint != null)
                 {
@@ -228,7 +226,7 @@ namespace ATV212DriveV1Services.Command
         {
             if (systemDevice != null)
             {
-                IAttribute CmdValSetPoint = systemDevice.extraDataParametersManager.GetAttribute("MDL#Environment|CFG#ATVCommandState|PRM#Command_Value|ATB#command.value");
+                IAttribute CmdValSetPoint = systemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#ATVCommandState|PRM#Command_Value|ATB#command.value");
 
                 if (CmdValSetPoint != null)
                 {

@@ -5,12 +5,8 @@
  */
 using ArchitectureLayer.Services;
 using ATV212DriveV1Services.Common;
-using DD.SysDev.System.Brick.Architecture;
-using DD.SysDev.System;
 using ParametersManager.Valorizations.Attributes;
 using DD.FM.Architecture;
-using ArchitectureLayer.Services.Events;
-using ArchitectureLayer.Services.Events.EventArgs;
 
 namespace ATV212DriveV1Services.Command
 {

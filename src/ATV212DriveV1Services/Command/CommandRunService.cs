@@ -8,13 +8,9 @@
 using System;
 using ArchitectureLayer.Services;
 using ArchitectureLayer.Architecture;
-using ArchitectureLayer.Services.Events.EventArgs;
-using ArchitectureLayer.Services.Events;
 using ATV212DriveV1Services.Common;
 using ParametersManager.Valorizations.Attributes;
 using DD.FM.Architecture;
-using FunctionsManager.Resources;
-using ArchitectureLayer.Architecture.Events;
 
 namespace ATV212DriveV1Services.Command
 {

@@ -7,11 +7,7 @@
 using System;
 using ArchitectureLayer.Services;
 using ArchitectureLayer.Architecture;
-using FunctionsManager.Resources;
 using ATV212DriveV1Services.Common;
-using ArchitectureLayer.Services.Events.EventArgs;
-using ArchitectureLayer.Services.Events;
-using DD.SysDev.System;
 using ParametersManager.Valorizations.Attributes;
 
 namespace ATV212DriveV1Services.Command

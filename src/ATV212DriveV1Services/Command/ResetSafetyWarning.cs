@@ -14,7 +14,7 @@ namespace ATV212DriveV1Services.Command
     public class ResetSafetyWarning : GenericSafetyDialogBox
     {
         public ResetSafetyWarning()
-            : base(SafetyParams.eSafetyType.WARNING, Resources.MESSAGE_WARNING, SafetyParams.ePopupButtonType.PopupButtonType_OK)
+            : base(eSafetyType.Warning, Resources.MESSAGE_WARNING, ePopupButtonType.OK)
         {
             this.Title = " ";
             this.StatementOfHazard = Resources.Message_WarningDialogHeader;

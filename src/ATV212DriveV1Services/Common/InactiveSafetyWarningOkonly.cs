@@ -10,9 +10,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using DD.FM.Architecture;
 using DD.FM.Architecture.SafetyParams;
-using DD.FM.Architecture.Events.EventArgs;
 using GUIDeviceLibrary.SafetyPopup;
-using FunctionsManager.Resources;
 
 namespace ATV212DriveV1Services.Common
 {

@@ -6,7 +6,6 @@ using ArchitectureLayer.Services;
 using ATV212ParameterManager;
 using CommunicationService;
 using DD.FM.Architecture;
-using DD.PM.Architecture;
 using DD.SysDev.Architecture;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Parameters;
@@ -42,7 +41,25 @@ namespace ATV212DriveV1Services.Common
         protected TransfertTool transfertTool;
 
         protected IATV212ParameterManagerPort ATV212ParamMng;
-        
+
+        #region Constructor
+        /// <summary>
+        /// Sets the device, its parameter port, the transfer tool and the progress report that the
+        /// services share.
+        /// </summary>
+        protected TransfertService(string serviceId, IDeviceBrick serviceOwner)
+            : base(serviceId, serviceOwner)
+        {
+            this.device = serviceOwner;
+            this.systemDevice = (DeviceBrick)serviceOwner;
+            this.ATV212ParamMng = new ATV212ParameterManagerBrick(serviceOwner.ParametersManager);
+            this.transfertTool = new TransfertTool(serviceOwner);
+            this.progressDocument = TransfertTool.CreateProgressDocument();
+            this.onProgressElement = this.progressDocument.DocumentElement;
+            this.progressBarValueAttribute = TransfertTool.GetProgressBarAttribute(serviceOwner);
+        }
+        #endregion
+
         protected IDeviceBrick GetRootDevice(DeviceBrick deviceBrick)
         {
             IDeviceBrick rootDevice = deviceBrick;

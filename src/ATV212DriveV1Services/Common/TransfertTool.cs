@@ -8,12 +8,11 @@ using ArchitectureLayer.Services;
 using ATV212ParameterManager;
 using CommunicationService;
 using DD.FM.Architecture;
-using DD.PM.Architecture;
 using DD.SysDev.Architecture;
-using GUIDeviceLibrary.Architecture;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Parameters;
 using ParametersManager.Valorizations.Groups;
+using ParametersManager.Valorizations.Configurations;
 using System.Xml.Serialization;
 
 namespace ATV212DriveV1Services.Common
@@ -60,6 +59,57 @@ namespace ATV212DriveV1Services.Common
         private const string _FunctionNameDisplayComplexDialogBox = "DisplayComplexDialogBox";
         private const string _ErrorMsgCanNotGetAFunctionsManagerBrick = "{0}-{1} : can not get a functions manager brick";
         private const string _TransferInterruptionDangerScreenGuiId = "TransferInterruptionDangerScreen";
+        private const string PROGRESS_BAR_PATH = "MDL#Environment|CFG#DTMStatusBar|PRM#ProgressAction_Area|ATB#progressBar.Value";
+        private const string CONNEXION_ID_PATH = "MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#DeviceConnexionId|PRM#connexionId|ATB#value";
+
+        #region Constructor
+        /// <summary>
+        /// Looks up the parameters and attributes that the transfers read: F701 and its dependent
+        /// parameters, FB58, F807, the upload flags, the progress bar and the stored connection id.
+        /// </summary>
+        public TransfertTool(IDeviceBrick device)
+        {
+            this.device = device;
+            this.systemDevice = (DeviceBrick)device;
+            this.ATV212ParamMng = new ATV212ParameterManagerBrick(device.ParametersManager);
+            this.progressDocument = CreateProgressDocument();
+            this.onProgressElement = this.progressDocument.DocumentElement;
+            this.progressBarValueAttribute = GetProgressBarAttribute(device);
+            this.connexionId = device.ExtraDataParametersManager.GetAttribute(CONNEXION_ID_PATH);
+
+            this.F701DependentParams = new List<string>() { "tHr", "F173", "F185", "F251", "F601", "F611" };
+            this.F701RelatedParams = new List<IParameter>();
+            this.FD01_Param = this.ATV212ParamMng.GetParameter("FD01");
+            this.F701_Param = this.ATV212ParamMng.GetParameter("F701");
+            this.F701HexValue = this.F701_Param.GetAttribute("Value").AsHexString();
+            this.paramFB58 = this.ATV212ParamMng.GetParameter("FB58");
+            this.FB58Value = this.paramFB58.GetAttribute("Value").AsString();
+            int.TryParse(this.FB58Value, NumberStyles.Any, CultureInfo.InvariantCulture, out this.FB58IntVal);
+            this.paramF807 = this.ATV212ParamMng.GetParameter("F807");
+
+            IConfiguration infoCode = device.ParametersManager.GetModel("DeviceParameters").GetConfiguration(ATV212ParameterManagerBrick.CONFIGURATION_TYPE_INFO_CODE);
+            this.isFromUpload = infoCode.GetAttribute(ATV212ParameterManagerBrick.ATTRIBUT_INFO_CODE_FROM_UPLOAD);
+            this.isFromUploadDone = infoCode.GetAttribute(ATV212ParameterManagerBrick.ATTRIBUT_INFO_CODE_DONE);
+        }
+
+        /// <summary>
+        /// The OnProgress event document, with its title and percent attributes.
+        /// </summary>
+        internal static XmlDocument CreateProgressDocument()
+        {
+            XmlDocument document = new XmlDocument();
+            document.LoadXml("<OnProgress title=\"\" percent=\"0\" />");
+            return document;
+        }
+
+        /// <summary>
+        /// The status bar's progress value of the device's environment.
+        /// </summary>
+        internal static Int16Attribute GetProgressBarAttribute(IDeviceBrick device)
+        {
+            return (Int16Attribute)device.ExtraDataParametersManager.GetAttribute(PROGRESS_BAR_PATH);
+        }
+        #endregion
         
         protected IDeviceBrick GetRootDevice(DeviceBrick deviceBrick)
         {
@@ -366,6 +416,39 @@ namespace ATV212DriveV1Services.Common
             return res;
         }
 
+        /// <summary>
+        /// Reads each parameter from the drive, reporting progress under the title, and compares it
+        /// with the parameter's Value without changing it.
+        /// </summary>
+        /// <returns>ConstantCommon.RESULT_TRUE when all agree, else the ids that differ or could not be read</returns>
+        public string CheckParametersByMultipleRead(IList<IParameter> parameters, string progressTitle)
+        {
+            List<string> differences = new List<string>();
+            uint current = 0;
+            foreach (IParameter param in parameters)
+            {
+                ushort driveValue = 0;
+                bool read = communicationService.ReadParameter(param, ref driveValue);
+                if (read)
+                {
+                    NotifyProgress(progressTitle, (uint)parameters.Count, ++current);
+                }
+                if ((!read || driveValue != ATV212ParameterManagerBrick.ConvertToUInt16(param.GetAttribute("Value"))) && !differences.Contains(param.Id))
+                {
+                    differences.Add(param.Id);
+                }
+            }
+            return (differences.Count == 0) ? ConstantCommon.RESULT_TRUE : string.Join(", ", differences);
+        }
+
+        /// <summary>
+        /// Reads back the write-only tyP, so that its Value shows what the drive holds.
+        /// </summary>
+        public void RefreshWriteOnlyParam()
+        {
+            LaunchUploadFromList(new List<IParameter>() { ATV212ParamMng.GetParameter("tyP") });
+        }
+
         public bool SaveToEEPROM()
         {
             ushort value = 0;
@@ -493,6 +576,14 @@ namespace ATV212DriveV1Services.Common
 
                 device.Kernel.ServicesManager.NotifyEvent("OnProgress", progressDocument.InnerXml);
             }
+        }
+
+        /// <summary>
+        /// Resets the progress bar to the given step, without an OnProgress event.
+        /// </summary>
+        public void StartProgress(uint total, uint current)
+        {
+            NotifyProgress("", total, current);
         }
 
         public bool CallPauseConnectService()

@@ -1,9 +1,9 @@
+using System.Collections.Generic;
 using ArchitectureLayer.Architecture.Attributes;
 using ATV212DriveV1Services.Common;
-using DD.PM.Architecture;
 using DD.SysDev.Architecture;
 using ParametersManager.Valorizations.Attributes;
-using ProtocolsManager.Messages;
+using ParametersManager.Valorizations.Parameters;
 
 namespace ATV212DriveV1Services.Connect
 {
@@ -28,7 +28,11 @@ namespace ATV212DriveV1Services.Connect
         
         protected override object[] DoExecute(params object[] arguments)
         {
-            return new object[]{true};
+            if (this.communicationService == null)
+                this.transfertTool.GetCommunicationServiceInstance();
+            bool result = this.communicationService != null && this.transfertTool.LaunchUploadFromList(new List<IParameter> { (IParameter)arguments[0] });
+            this.transfertTool.Disconnect();
+            return new object[] { result };
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ArchitectureLayer.Presentation.GraphicalLayer.Framework;
 using ArchitectureLayer.Services;
 using ATV212DriveV1Services.Common;
 using ATV212DriveV1Services.Properties;

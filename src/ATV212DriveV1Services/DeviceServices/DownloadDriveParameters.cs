@@ -84,11 +84,11 @@ namespace ATV212DriveV1Services.DeviceServices
                 if (iParameter.Id.Equals("tHr"))
                 {
                     tmpValue = Convert.ToDouble(paramValue.AsDouble() * 100 / (Convert.ToInt32(this.FB58Value)*10));
-                    bCommandSucceed = this.transfertTool.DownloadParameter(iParameter, Convert.ToUInt16(Math.Round(tmpValue)));
+                    bCommandSucceed = this.transfertTool.WriteParameter(iParameter, Convert.ToUInt16(Math.Round(tmpValue)), true);
                 }
                 else
                 {
-                    bCommandSucceed = this.transfertTool.DownloadParameter(iParameter, Convert.ToUInt16(paramValue.AsInt()));
+                    bCommandSucceed = this.transfertTool.WriteParameter(iParameter, Convert.ToUInt16(paramValue.AsInt()), true);
                 }
                 if (bCommandSucceed)
                 {

@@ -3,10 +3,7 @@ using System.Collections;
 using System.Windows.Forms;
 using ArchitectureLayer.Architecture.Attributes;
 using ArchitectureLayer.Services;
-using ATV212DriveV1Services.Animation.MotorController40Family;
 using ATV212DriveV1Services.Common;
-using ATV212ServiceToolsFactory;
-using ATV212ParameterManager.CustomHandlers.StandardsHandlers;
 using ATV212DriveV1Services.Properties;
 using DD.FM.Architecture;
 using DD.SysDev.Architecture;
@@ -121,6 +118,91 @@ namespace ATV212DriveV1Services.Download
         }
         #endregion
         #region Service Handling
+        /// <summary>
+        /// Writes each model's ModbusSL_DownloadDevice group, with its subgroups, to the drive. Refused
+        /// while the motor runs or the drive is locked.
+        /// </summary>
+        protected override object[] DoExecute(params object[] arguments)
+        {
+            bool complete = false;
+
+            currentOperationLabelAttribute = (StringAttribute)systemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#DTMStatusBar|PRM#CurrentOperation_Area|ATB#label.Text");
+            warningLabelAttribute = (StringAttribute)systemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#DTMStatusBar|PRM#WarningMessage_Area|ATB#label.Text");
+            warningLabelAttribute.ChangeFromString(this, Resources.Download_Warning);
+            currentOperationLabelAttribute.ChangeFromString(this, Resources.DownloadParameters);
+            progressBarValueAttribute = (Int16Attribute)systemDevice.ExtraDataParametersManager.GetAttribute("MDL#Environment|CFG#DTMStatusBar|PRM#ProgressAction_Area|ATB#progressBar.Value");
+
+            ParametersManagerBrick brick = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(BRICK_PATH);
+            IAttribute connexionState = brick.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value");
+
+            if (communicationService == null)
+            {
+                ChangeState(connexionState, 2u);
+                transfertTool.GetCommunicationServiceInstance();
+                ChangeState(connexionState, 1u);
+            }
+
+            try
+            {
+                if (CheckForMotorRunningCondition() || CheckForDeviceLockStatus())
+                {
+                    kernel.ServicesManager.NotifyError(ErrorLevel.USER_ERROR, Resources.ERROR_DOWNLOAD_REFUSED);
+                }
+                else
+                {
+                    object[] result = ProtectionUnlock(device, (int)ConstantATV212.CurrentAction.Download);
+                    if ((result != null) && (result.Length != 0) && (bool)result[0])
+                    {
+                        complete = true;
+                        foreach (IModel model in device.ParametersManager.GetModels())
+                        {
+                            IGroup downloadGroup = model.GetGroup("ModbusSL_DownloadDevice");
+                            if (downloadGroup != null)
+                            {
+                                complete &= LaunchDownloadFromGroups(downloadGroup);
+                            }
+                        }
+                        if (!complete)
+                        {
+                            DisplayModalDialogBox(progressTitle, new object[] { false });
+                        }
+                    }
+                    else
+                    {
+                        kernel.ServicesManager.NotifyError(ErrorLevel.USER_ERROR, Resources.ERROR_CANNOT_UNLOCK);
+                    }
+                    ProtectionRelock(device);
+                }
+            }
+            finally
+            {
+                if (communicationService != null)
+                {
+                    ChangeState(connexionState, 3u);
+                    transfertTool.Disconnect();
+                    ChangeState(connexionState, 0u);
+                }
+            }
+
+            currentOperationLabelAttribute.ChangeFromString(this, string.Empty);
+            progressBarValueAttribute.ChangeFromString(this, "0");
+            warningLabelAttribute.ChangeFromString(this, string.Empty);
+
+            return new object[] { complete };
+        }
+
+        /// <summary>
+        /// Downloads a group, then each of its subgroups.
+        /// </summary>
+        private bool LaunchDownloadFromGroups(IGroup group)
+        {
+            bool complete = transfertTool.LaunchDownloadFromGroup(group, progressTitle);
+            foreach (IGroup subGroup in group.GetSubgroups())
+            {
+                complete &= LaunchDownloadFromGroups(subGroup);
+            }
+            return complete;
+        }
         #endregion
 
 

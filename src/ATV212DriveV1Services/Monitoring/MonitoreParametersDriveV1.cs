@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using ArchitectureLayer.Services;
-using ATV212DriveV1Services.Animation.MotorController40Family;
 using ATV212DriveV1Services.Operate;
 using DD.SysDev.Architecture;
 using ParametersManager.Valorizations;

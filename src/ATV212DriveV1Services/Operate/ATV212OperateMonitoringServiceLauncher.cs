@@ -4,7 +4,6 @@ using DD.SysDev.Architecture;
 using ParametersManager.Valorizations.Groups;
 using ParametersManager.Valorizations.Model;
 using ATV212CommunicationService;
-using ATV212ServiceToolsFactory;
 
 namespace ATV212DriveV1Services.Operate
 {

@@ -2,11 +2,7 @@ using System;
 using System.Collections.Generic;
 using ARCH = ArchitectureLayer.Architecture;
 using DD.SysDev.Architecture;
-using DD.SysDev.Datas;
-using DD.SysDev.Services;
-using DD.SysDev.Services.ParametersModule;
 using ATV212CommunicationService;
-using ATV212ServiceToolsFactory;
 using ATV212ParameterManager;
 using ArchitectureLayer.Services;
 using ParametersManager.Architecture;
@@ -44,7 +40,7 @@ namespace ATV212DriveV1Services.StatesSynchro
                 if (motorRunningGroup == null)
                     return result;
 
-                GetMotorRunningState();
+                UpdateReadWriteState(GetMotorRunningState());
             }
 
             return result;

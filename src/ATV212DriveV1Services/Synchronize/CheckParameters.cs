@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using ParametersManager.Valorizations.Parameters;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Model;
+using ParametersManager.Valorizations.Configurations;
 using ParametersManager.Valorizations.Groups;
 using DD.SysDev.Architecture;
 using ArchitectureLayer.Architecture;
@@ -16,6 +17,11 @@ namespace ATV212DriveV1Services.Synchronize
         public CheckParameters(IDeviceBrick serviceOwner) : base("CheckParameters", serviceOwner)
         {
             this.m_localParameter=new Dictionary<string, IParameter>();
+        }
+
+        protected override object[] DoExecute(params object[] arguments)
+        {
+            return new object[] { this.CheckParameter() };
         }
 
         public string CheckParameter()

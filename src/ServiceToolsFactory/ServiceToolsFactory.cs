@@ -1,0 +1,29 @@
+using ATV212CommunicationService;
+using CommunicationService;
+using DD.SysDev.Architecture;
+using ParametersManager.Valorizations.Attributes;
+
+namespace ServiceToolsFactory
+{
+    /// <summary>
+    /// Hands the services the communication tools of a device.
+    /// </summary>
+    public static class ServiceToolsFactory
+    {
+        private const string CONNEXION_ID_PATH = "MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#DeviceConnexionId|PRM#connexionId|ATB#value";
+
+        /// <summary>
+        /// Returns the drive's communication service on the stored connection id, or null while no
+        /// connection is stored.
+        /// </summary>
+        public static ICommunicationService GetCommonServiceToolsInstance(IDeviceBrick device)
+        {
+            IAttribute connexionId = device.ExtraDataParametersManager.GetAttribute(CONNEXION_ID_PATH);
+            if (connexionId == null || string.IsNullOrEmpty(connexionId.AsString()))
+            {
+                return null;
+            }
+            return new DriveCommunicationService(device, connexionId.AsString());
+        }
+    }
+}
