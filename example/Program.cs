@@ -3,6 +3,7 @@
  *   <service id> [args]      runs a service and prints what it returns
  *   drive <parameter> [value] reads or sets a register of the drive stand-in
  *   get <path> / set <path> <value>  reads or changes a model or environment attribute
+ * The optional program argument is the user's slave address (the drive answers at 1).
  */
 using System;
 using System.Globalization;
@@ -13,9 +14,9 @@ namespace ATV212Example
     public static class Program
     {
         [STAThread]
-        public static void Main()
+        public static void Main(string[] args)
         {
-            Host host = new Host();
+            Host host = new Host(args.Length > 0 ? byte.Parse(args[0]) : Host.SLAVE_ADDRESS);
             Console.WriteLine("services: " + string.Join(" ", host.Services.Keys.Where(id => id.Length > 0).OrderBy(id => id)));
             string line;
             while ((line = Console.ReadLine()) != null)

@@ -31,7 +31,7 @@ namespace ATV212DriveV1Services.Command
 
         protected override object[] DoExecute(params object[] arguments)
         {
-            bool isRV = true;
+            bool isRV = false;
             InitCommunication();
 
             if (CheckConStatus())
@@ -39,8 +39,8 @@ namespace ATV212DriveV1Services.Command
                 if (communicationService != null)
                 {
                     // Passing true sets bit 9 unless F311 is 1 or 2, in which case F311 decides.
-                    // isRV is then overwritten with the write result.
-                    isRV = SendFwdRevCommand(isRV);
+                    // isRV holds the write result.
+                    isRV = SendFwdRevCommand(true);
 
                 }
                 ReleaseCommunication();
