@@ -195,9 +195,21 @@ namespace DD.ProtMgr.Architecture
                             this.monitorings.Remove(actionId);
                         }
                     }
+                    Console.Out.WriteLine("protocol {0} {1}", serviceId, actionId);
                     return new object[] { true, actionId };
                 default:
                     return null;
+            }
+        }
+
+        /// <summary>
+        /// True while the monitoring of that action is open.
+        /// </summary>
+        public bool IsMonitoring(string actionId)
+        {
+            lock (this.monitorings)
+            {
+                return this.monitorings.Contains(actionId);
             }
         }
 

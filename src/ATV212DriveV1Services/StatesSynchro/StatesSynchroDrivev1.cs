@@ -181,6 +181,10 @@ namespace ATV212DriveV1Services.StatesSynchro
             ushort Fd06Status = 0;
             ushort Fd07Status = 0;
 
+			// EndExecute clears the state attributes, so each run looks them up again.
+			if (statusAttributes.Count == 0)
+				Initialize();
+
 			if (CheckConStatus() && !fcsInProgress.Value)
 			{
 				if (communicationService == null)
