@@ -32,7 +32,7 @@ namespace ATV212Example
         public const byte SLAVE_ADDRESS = 1;
         private const string ENVIRONMENT_BRICK_PATH = "ATV212#SystemDeviceModule#SystemDeviceModule.CD.ExtraData.ParameterModel";
         private const string DEVICE_BRICK_PATH = "ATV212#SystemDeviceModule#SystemDeviceModule.CD.ParameterModel";
-        private const string FUNCTIONS_BRICK_PATH = "ATV212#FunctionModule#FunctionModule.DD.UserFunctions";
+        public const string FUNCTIONS_BRICK_PATH = "ATV212#FunctionModule#FunctionModule.DD.UserFunctions";
         #endregion
 
         public readonly Drive Drive;

@@ -3,11 +3,18 @@
  *   <service id> [args]      runs a service and prints what it returns
  *   drive <parameter> [value] reads or sets a register of the drive stand-in
  *   get <path> / set <path> <value>  reads or changes a model or environment attribute
+ *   dialog <id>              opens a dialog of the function module and prints its answer
  * The optional program argument is the user's slave address (the drive answers at 1).
+ * A dialog that a service opens is printed with its texts and buttons; the next line names the
+ * button to click, and any other line closes the dialog.
  */
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using DD.FM.Architecture;
 
 namespace ATV212Example
 {
@@ -18,6 +25,7 @@ namespace ATV212Example
         {
             Host host = new Host(args.Length > 0 ? byte.Parse(args[0]) : Host.SLAVE_ADDRESS);
             Console.WriteLine("services: " + string.Join(" ", host.Services.Keys.Where(id => id.Length > 0).OrderBy(id => id)));
+            FunctionsManagerBrick.DialogShown += (sender, e) => Answer((Form)sender);
             string line;
             while ((line = Console.ReadLine()) != null)
             {
@@ -37,6 +45,27 @@ namespace ATV212Example
             }
         }
 
+        /// <summary>
+        /// Prints the open dialog, then clicks the button that the next line names.
+        /// </summary>
+        private static void Answer(Form dialog)
+        {
+            List<Control> controls = Controls(dialog).Where(c => c.Visible && c.Text.Length > 0).ToList();
+            Console.WriteLine("dialog {0}: {1}", dialog.GetType().Name, string.Join(" | ", controls.Where(c => !(c is Button)).Select(c => c.Text)));
+            Console.WriteLine("buttons: " + string.Join(", ", controls.OfType<Button>().Select(b => b.Text)));
+            new Thread(() =>
+            {
+                string line = Console.ReadLine() ?? string.Empty;
+                Button button = controls.OfType<Button>().FirstOrDefault(b => b.Text.Equals(line.Trim(), StringComparison.OrdinalIgnoreCase));
+                dialog.BeginInvoke((Action)(() => { if (button != null) button.PerformClick(); else dialog.Close(); }));
+            }) { IsBackground = true }.Start();
+        }
+
+        private static IEnumerable<Control> Controls(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
+        }
+
         private static string Execute(Host host, string[] words)
         {
             switch (words[0])
@@ -47,6 +76,8 @@ namespace ATV212Example
                         host[words[1]] = words[2].StartsWith("0x") ? ushort.Parse(words[2].Substring(2), NumberStyles.HexNumber) : ushort.Parse(words[2]);
                     }
                     return string.Format("{0} = 0x{1:X4} ({1})", words[1], host[words[1]]);
+                case "dialog":
+                    return host.Kernel.ElementsProvider.GetElement<FunctionsManagerBrick>(Host.FUNCTIONS_BRICK_PATH).DisplayComplexDialogBox(words[1])[0].ToString();
                 case "get":
                     return host.Attribute(words[1]).AsString();
                 case "set":
