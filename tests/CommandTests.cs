@@ -17,7 +17,7 @@ namespace ATV212DriveV1Services.Tests
         /// <summary>
         /// A host connected and in control: FA00 = 0xC000.
         /// </summary>
-        public static Host Connected()
+        internal static Host Connected()
         {
             Host host = new Host();
             Assert.Equal(true, host.Run("BeforeConnectedMode")[0]);
@@ -25,7 +25,7 @@ namespace ATV212DriveV1Services.Tests
             return host;
         }
 
-        public static void Set(Host host, string path, string value)
+        internal static void Set(Host host, string path, string value)
         {
             Assert.True(host.Attribute(path).ChangeFromString(host, value));
         }

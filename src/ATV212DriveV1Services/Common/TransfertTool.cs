@@ -70,7 +70,6 @@ namespace ATV212DriveV1Services.Common
         public TransfertTool(IDeviceBrick device)
         {
             this.device = device;
-            this.systemDevice = (DeviceBrick)device;
             this.ATV212ParamMng = new ATV212ParameterManagerBrick(device.ParametersManager);
             this.progressDocument = CreateProgressDocument();
             this.onProgressElement = this.progressDocument.DocumentElement;
@@ -79,7 +78,6 @@ namespace ATV212DriveV1Services.Common
 
             this.F701DependentParams = new List<string>() { "tHr", "F173", "F185", "F251", "F601", "F611" };
             this.F701RelatedParams = new List<IParameter>();
-            this.FD01_Param = this.ATV212ParamMng.GetParameter("FD01");
             this.F701_Param = this.ATV212ParamMng.GetParameter("F701");
             this.F701HexValue = this.F701_Param.GetAttribute("Value").AsHexString();
             this.paramFB58 = this.ATV212ParamMng.GetParameter("FB58");
