@@ -15,12 +15,21 @@ namespace ATV212DriveV1Services.Tests
         private const string STATE = "MDL#Environment|CFG#ATVCommandState|PRM#{0}|ATB#command.state";
 
         /// <summary>
+        /// A host connected to the drive.
+        /// </summary>
+        internal static Host Online()
+        {
+            Host host = new Host();
+            Assert.Equal(true, host.Run("BeforeConnectedMode")[0]);
+            return host;
+        }
+
+        /// <summary>
         /// A host connected and in control: FA00 = 0xC000.
         /// </summary>
         internal static Host Connected()
         {
-            Host host = new Host();
-            Assert.Equal(true, host.Run("BeforeConnectedMode")[0]);
+            Host host = Online();
             Assert.Equal(true, host.Run("ConnectCommandService")[0]);
             return host;
         }

@@ -79,15 +79,13 @@ namespace ATV212DriveV1Services.Tests
 
         private static Host Connected()
         {
-            Host host = new Host();
-            Assert.Equal(true, host.Run("BeforeConnectedMode")[0]);
-            Assert.Equal(true, host.Run("ConnectCommandService")[0]);
+            Host host = CommandTests.Connected();
             host["FA00"] = 0xC400;
             return host;
         }
 
         private static FunctionsManagerBrick Brick(Host host) =>
-            host.Kernel.ElementsProvider.GetElement<FunctionsManagerBrick>("ATV212#FunctionModule#FunctionModule.DD.UserFunctions");
+            host.Kernel.ElementsProvider.GetElement<FunctionsManagerBrick>(Host.FUNCTIONS_BRICK_PATH);
 
         private static Control[] All(Control c) => c.Controls.Cast<Control>().SelectMany(x => All(x).Prepend(x)).ToArray();
 

@@ -25,17 +25,10 @@ namespace ATV212DriveV1Services.Tests
             CommandTests.Set(host, string.Format(PARAMETER, "RAM", parameter, "Value"), value);
         }
 
-        private static Host Online()
-        {
-            Host host = new Host();
-            Assert.Equal(true, host.Run("BeforeConnectedMode")[0]);
-            return host;
-        }
-
         [Fact]
         public void MonitoringScalesValuesAndReadsFaults()
         {
-            Host host = Online();
+            Host host = CommandTests.Online();
             host["FD00"] = 1234;
             host["FE03"] = 50;
             host["FE04"] = 100;
@@ -60,7 +53,7 @@ namespace ATV212DriveV1Services.Tests
         [Fact]
         public void MonitoringRules()
         {
-            Host host = Online();
+            Host host = CommandTests.Online();
             host["FD00"] = 1234;
             host["FE04"] = 100;
             host["FC90"] = 5;
@@ -89,7 +82,7 @@ namespace ATV212DriveV1Services.Tests
         [Fact]
         public void StatesSynchroDecodesTheDriveStates()
         {
-            Host host = Online();
+            Host host = CommandTests.Online();
             host["FD01"] = 0x0610;
             host["F700"] = 1;
             host["FD06"] = 0x0200;
@@ -139,7 +132,7 @@ namespace ATV212DriveV1Services.Tests
         [Fact]
         public void MotorRunningStateSwitchesReadOnly()
         {
-            Host host = Online();
+            Host host = CommandTests.Online();
             CommandTests.Set(host, string.Format(DEVICE_STATE, "MotorRunning"), "True");
             host.Run("MotorRunningService");
             Assert.True(host.Parameters.GetParameter("F311").GetAttribute("Value").GetProperty("ReadOnly").AsBoolean());
@@ -153,7 +146,7 @@ namespace ATV212DriveV1Services.Tests
         [Fact]
         public void OperateMonitoringOpensAndClosesTheDriveMonitoring()
         {
-            Host host = Online();
+            Host host = CommandTests.Online();
             ProtocolsManager protocols = (ProtocolsManager)host.Device.ProtocolsManager;
             Assert.Equal(true, host.Run("OperateMonitoringServiceLauncher", "true")[0]);
             for (int i = 0; i < 50 && !protocols.IsMonitoring("MonitoreParameters"); i++)

@@ -24,17 +24,10 @@ namespace ATV212DriveV1Services.Tests
             CommandTests.Set(host, string.Format(RAM, parameter, "Value"), value);
         }
 
-        private static Host Online()
-        {
-            Host host = new Host();
-            Assert.Equal(true, host.Run("BeforeConnectedMode")[0]);
-            return host;
-        }
-
         [Fact]
         public void UploadDeviceWithF701ZeroThenOne()
         {
-            Host host = Online();
+            Host host = CommandTests.Online();
             host["F311"] = 1;
             host["UL"] = 600;
             host["tHr"] = 80;
@@ -60,7 +53,7 @@ namespace ATV212DriveV1Services.Tests
         [Fact]
         public void FailedReadMarksTheValueReadOnlyAndWarns()
         {
-            Host host = Online();
+            Host host = CommandTests.Online();
             host.Device.ProtocolsManager.Disconnect(host.Attribute(CommandTests.CONNEXION_ID).AsString(), 0);
             string shown = null;
             EventHandler answer = (sender, e) => { shown = ((Form)sender).GetType().Name; ((Form)sender).Close(); };
@@ -80,7 +73,7 @@ namespace ATV212DriveV1Services.Tests
         [Fact]
         public void DownloadDeviceWritesTheGroupAndSubgroup()
         {
-            Host host = Online();
+            Host host = CommandTests.Online();
             SetValue(host, "UL", "700");
             SetValue(host, "F802", "9");
             SetValue(host, "F701", "1");
@@ -100,7 +93,7 @@ namespace ATV212DriveV1Services.Tests
         [Fact]
         public void DownloadDeviceRefusesWhileRunningOrLocked()
         {
-            Host host = Online();
+            Host host = CommandTests.Online();
             SetValue(host, "UL", "700");
             host["FD01"] = 0x0400;
             Assert.Equal(false, host.Run("DownloadDevice")[0]);
@@ -114,7 +107,7 @@ namespace ATV212DriveV1Services.Tests
         [Fact]
         public void UploadDriveParameters()
         {
-            Host host = Online();
+            Host host = CommandTests.Online();
             host["UL"] = 650;
             Assert.Equal(true, host.Run("UploadDriveParameters", "UL")[0]);
             Assert.Equal("650", Get(host, "UL"));
@@ -131,7 +124,7 @@ namespace ATV212DriveV1Services.Tests
         [Fact]
         public void DownloadAndWriteSingleParameters()
         {
-            Host host = Online();
+            Host host = CommandTests.Online();
             SetValue(host, "tHr", "120");
             host["tyP"] = 3;
             Assert.Equal(true, host.Run("DownloadDriveParameters", "tHr")[0]);
@@ -148,7 +141,7 @@ namespace ATV212DriveV1Services.Tests
         [Fact]
         public void ReadSynchronizedAndRefreshConfiguration()
         {
-            Host host = Online();
+            Host host = CommandTests.Online();
             host["F311"] = 2;
             Assert.Equal(true, host.Run("ReadSynchronizedParameter", "F311")[0]);
             Assert.Equal("2", Get(host, "F311"));
@@ -161,7 +154,7 @@ namespace ATV212DriveV1Services.Tests
         [Fact]
         public void CheckParameters()
         {
-            Host host = Online();
+            Host host = CommandTests.Online();
             host["F802"] = 1;
             Assert.Equal(true, host.Run("UploadDevice")[0]);
             Assert.Equal(ConstantCommon.ERROR_NONE, host.Run("CheckParameters")[0]);
@@ -188,7 +181,7 @@ namespace ATV212DriveV1Services.Tests
         [Fact]
         public void TransfertToolLockSaveAndFactorySetting()
         {
-            Host host = Online();
+            Host host = CommandTests.Online();
             TransfertTool tool = new TransfertTool(host.Device);
             Assert.True(tool.GetCommunicationServiceInstance());
             host["CMI"] = 0x0001;
