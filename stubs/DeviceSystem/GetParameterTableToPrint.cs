@@ -10,30 +10,18 @@ using ParametersManager.Valorizations.Parameters;
 
 namespace DD.SysDev.Device
 {
-    /// <summary>
-    /// Builds the table of the group at a path: one row a parameter, one column a mapped variable.
-    /// </summary>
     public abstract class GetParameterTableToPrint : SynchronousService
     {
         #region Fields
 
-        /// <summary>
-        /// The group whose rows are being built.
-        /// </summary>
         protected IGroup m_elementToPrint;
 
-        /// <summary>
-        /// The device whose parameter manager holds the groups.
-        /// </summary>
         private readonly DeviceBrick owner;
 
         #endregion
 
         #region Constructor
 
-        /// <summary>
-        /// Creates the service "GetParameterTableToPrint" of the device.
-        /// </summary>
         protected GetParameterTableToPrint(DeviceBrick owner)
             : base("GetParameterTableToPrint", owner)
         {
@@ -44,9 +32,6 @@ namespace DD.SysDev.Device
 
         #region Overridables
 
-        /// <summary>
-        /// The alignment of a column.
-        /// </summary>
         protected virtual string GetColumnAlignment(string columnId)
         {
             return "left";
@@ -57,9 +42,6 @@ namespace DD.SysDev.Device
         /// </summary>
         protected abstract string GetFdtDocumentVariableMapping(eFdtDocVariable v);
 
-        /// <summary>
-        /// The table of m_elementToPrint and its subgroups.
-        /// </summary>
         protected virtual string GetXmlDataTable()
         {
             XmlDocument document = new XmlDocument();
@@ -84,9 +66,6 @@ namespace DD.SysDev.Device
 
         #region Execution
 
-        /// <summary>
-        /// Builds the table of the group at the path (arguments[0]); null when no group is there.
-        /// </summary>
         protected override object[] DoExecute(params object[] arguments)
         {
             this.m_elementToPrint = this.owner.ParametersManager.GetElement((string)arguments[0]) as IGroup;

@@ -6,39 +6,18 @@ using ParametersManager.Architecture;
 
 namespace DD.SysDev.Architecture
 {
-    /// <summary>
-    /// A device of the system: parent, subdevices, parameter managers, protocols manager and services.
-    /// </summary>
     public interface IDeviceBrick : IServiceOwner
     {
-        /// <summary>
-        /// The parent device, or null for the root.
-        /// </summary>
         IDeviceBrick ParentDevice { get; }
 
-        /// <summary>
-        /// The subdevices by id.
-        /// </summary>
         IDictionary<string, IDeviceBrick> SubDevices { get; }
 
-        /// <summary>
-        /// The device's parameter manager.
-        /// </summary>
         IParametersManagerPort ParametersManager { get; }
 
-        /// <summary>
-        /// The device's extra-data parameter manager.
-        /// </summary>
         IParametersManagerPort ExtraDataParametersManager { get; }
 
-        /// <summary>
-        /// The protocols manager in front of the drive.
-        /// </summary>
         IProtocolsManagerPort ProtocolsManager { get; }
 
-        /// <summary>
-        /// True when the device has a service of that id.
-        /// </summary>
         bool SynchronousServiceExists(string serviceId);
 
         /// <summary>

@@ -5,14 +5,8 @@ using ParametersManager.Architecture;
 
 namespace DD.SysDev.Architecture
 {
-    /// <summary>
-    /// The root device of the system.
-    /// </summary>
     public class SystemDeviceBrick : DeviceBrick
     {
-        /// <summary>
-        /// Creates the root device.
-        /// </summary>
         public SystemDeviceBrick(string id, Kernel kernel, IParametersManagerPort parametersManager, IParametersManagerPort extraData, IProtocolsManagerPort protocolsManager)
             : base(id, kernel, parametersManager, extraData, protocolsManager)
         {

@@ -18,9 +18,6 @@ namespace DD.FM.Architecture
     public class FunctionsManagerBrick
     {
         #region Member variables
-        /// <summary>
-        /// Full class name of each dialog, by dialog id.
-        /// </summary>
         private readonly Dictionary<string, string> dialogClasses = new Dictionary<string, string>();
         #endregion
 
@@ -33,10 +30,6 @@ namespace DD.FM.Architecture
         #endregion
 
         #region Constructors
-        /// <summary>
-        /// Reads the dialog ids and their classes.
-        /// </summary>
-        /// <param name="dialogsXmlFile">the function module's dialogs file.</param>
         public FunctionsManagerBrick(string dialogsXmlFile)
         {
             XmlDocument document = new XmlDocument();
@@ -49,10 +42,6 @@ namespace DD.FM.Architecture
         #endregion
 
         #region Public methods
-        /// <summary>
-        /// Shows the dialog of that id, modal, with its own border.
-        /// </summary>
-        /// <param name="dialogId">the dialog id.</param>
         /// <param name="userData">data of the caller; the dialogs of this stand-in take none.</param>
         /// <returns>{ 1 } when the user answered OK or Yes, { 0 } otherwise or for an unknown id.</returns>
         public object[] DisplayComplexDialogBox(string dialogId, params object[] userData)
@@ -60,10 +49,6 @@ namespace DD.FM.Architecture
             return this.Display(dialogId, false);
         }
 
-        /// <summary>
-        /// Shows the dialog of that id, modal, without border.
-        /// </summary>
-        /// <param name="dialogId">the dialog id.</param>
         /// <param name="userData">data of the caller; the dialogs of this stand-in take none.</param>
         /// <returns>{ 1 } when the user answered OK or Yes, { 0 } otherwise or for an unknown id.</returns>
         public object[] DisplayComplexDialogBoxNoBorder(string dialogId, params object[] userData)
@@ -73,9 +58,6 @@ namespace DD.FM.Architecture
         #endregion
 
         #region Private methods
-        /// <summary>
-        /// Creates the dialog, shows it modal and turns its result into the answer.
-        /// </summary>
         private object[] Display(string dialogId, bool noBorder)
         {
             string className;
@@ -110,9 +92,6 @@ namespace DD.FM.Architecture
             }
         }
 
-        /// <summary>
-        /// The type of that full name in the loaded assemblies, or null.
-        /// </summary>
         private static Type FindType(string fullName)
         {
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())

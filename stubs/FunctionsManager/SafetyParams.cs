@@ -6,9 +6,6 @@
 namespace DD.FM.Architecture.SafetyParams
 {
     #region Enumerations
-    /// <summary>
-    /// Kind of hazard a safety popup warns of; it decides the colour of the popup's header.
-    /// </summary>
     public enum eSafetyType
     {
         Warning,
@@ -16,9 +13,6 @@ namespace DD.FM.Architecture.SafetyParams
         Caution
     }
 
-    /// <summary>
-    /// Buttons a safety popup offers: a single OK, or Yes and No.
-    /// </summary>
     public enum ePopupButtonType
     {
         OK,

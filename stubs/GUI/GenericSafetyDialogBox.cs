@@ -16,19 +16,10 @@ namespace GUIDeviceLibrary.SafetyPopup
     public class GenericSafetyDialogBox : Form
     {
         #region Member variables
-        /// <summary>
-        /// The popup's body: message, statements and buttons.
-        /// </summary>
         protected SafetyPopupControl safetyPopupControl;
         #endregion
 
         #region Constructors
-        /// <summary>
-        /// Builds the popup.
-        /// </summary>
-        /// <param name="type">kind of hazard.</param>
-        /// <param name="message">message shown in the popup's header.</param>
-        /// <param name="buttons">OK, or Yes and No.</param>
         public GenericSafetyDialogBox(eSafetyType type, string message, ePopupButtonType buttons)
         {
             this.safetyPopupControl = new SafetyPopupControl();
@@ -59,51 +50,30 @@ namespace GUIDeviceLibrary.SafetyPopup
         #endregion
 
         #region Properties
-        /// <summary>
-        /// Back colour binding.
-        /// </summary>
         public PropertyModel PSBackColor { get; } = new PropertyModel();
 
-        /// <summary>
-        /// Visibility binding.
-        /// </summary>
         public PropertyModel PSVisible { get; } = new PropertyModel();
 
-        /// <summary>
-        /// Widget identifier binding.
-        /// </summary>
         public PropertyModel PSWidgetIdentifer { get; } = new PropertyModel();
 
-        /// <summary>
-        /// Title of the window.
-        /// </summary>
         public string Title
         {
             get { return this.Text; }
             set { this.Text = value; }
         }
 
-        /// <summary>
-        /// What the hazard is.
-        /// </summary>
         public string StatementOfHazard
         {
             get { return this.safetyPopupControl.StatementOfHazard; }
             set { this.safetyPopupControl.StatementOfHazard = value; }
         }
 
-        /// <summary>
-        /// How to avoid the hazard.
-        /// </summary>
         public string StatementOfAvoidance
         {
             get { return this.safetyPopupControl.StatementOfAvoidance; }
             set { this.safetyPopupControl.StatementOfAvoidance = value; }
         }
 
-        /// <summary>
-        /// What happens when the hazard is not avoided.
-        /// </summary>
         public string StatementOfConsequence
         {
             get { return this.safetyPopupControl.StatementOfConsequence; }
@@ -116,16 +86,12 @@ namespace GUIDeviceLibrary.SafetyPopup
         /// Called by the host when the UI culture changes. The popup's own texts (its buttons) are
         /// fixed; a subclass reads its statements again.
         /// </summary>
-        /// <param name="newCulture">the new UI culture.</param>
         public virtual void ChangeUICulture(CultureInfo newCulture)
         {
         }
         #endregion
 
         #region Overriden Member Implementation
-        /// <summary>
-        /// Makes the window tall enough for every statement before it is shown.
-        /// </summary>
         protected override void OnLoad(System.EventArgs e)
         {
             int height = this.safetyPopupControl.GetPreferredSize(new Size(this.ClientSize.Width, 0)).Height;

@@ -20,27 +20,15 @@ namespace GUILibraryInterfaces.DialogBox
     }
     #endregion
 
-    /// <summary>
-    /// A modal dialog window with the buttons of its style at the bottom.
-    /// </summary>
     public class PSDialogBoxStandard : Form
     {
         #region Member variables
-        /// <summary>
-        /// Bottom row holding the buttons of the style.
-        /// </summary>
         private readonly FlowLayoutPanel buttonPanel;
 
-        /// <summary>
-        /// Current style.
-        /// </summary>
         private DialogBoxStyle dialogBoxStyle;
         #endregion
 
         #region Constructors
-        /// <summary>
-        /// Builds an empty dialog with an OK button.
-        /// </summary>
         public PSDialogBoxStandard()
         {
             this.buttonPanel = new FlowLayoutPanel();
@@ -60,24 +48,12 @@ namespace GUILibraryInterfaces.DialogBox
         #endregion
 
         #region Properties
-        /// <summary>
-        /// Back colour binding.
-        /// </summary>
         public PropertyModel PSBackColor { get; } = new PropertyModel();
 
-        /// <summary>
-        /// Visibility binding.
-        /// </summary>
         public PropertyModel PSVisible { get; } = new PropertyModel();
 
-        /// <summary>
-        /// Widget identifier binding.
-        /// </summary>
         public PropertyModel PSWidgetIdentifer { get; } = new PropertyModel();
 
-        /// <summary>
-        /// The style; setting it replaces the buttons at the bottom.
-        /// </summary>
         public DialogBoxStyle DialogBoxStyle
         {
             get { return this.dialogBoxStyle; }
@@ -106,9 +82,6 @@ namespace GUILibraryInterfaces.DialogBox
         #endregion
 
         #region Private methods
-        /// <summary>
-        /// Adds a button that closes the dialog with that result.
-        /// </summary>
         private Button AddButton(string text, DialogResult result)
         {
             Button button = new Button();

@@ -23,19 +23,10 @@ namespace GUIDeviceLibrary.SafetyPopup
         #endregion
 
         #region Member variables
-        /// <summary>
-        /// OK button, shown for ePopupButtonType.OK; answers DialogResult.OK.
-        /// </summary>
         public Button buttonOk;
 
-        /// <summary>
-        /// Yes button, shown for ePopupButtonType.YESNO; answers DialogResult.Yes.
-        /// </summary>
         public Button buttonYes;
 
-        /// <summary>
-        /// No button, shown for ePopupButtonType.YESNO; answers DialogResult.No.
-        /// </summary>
         public Button buttonNo;
 
         private readonly Label labelMessage;
@@ -48,9 +39,6 @@ namespace GUIDeviceLibrary.SafetyPopup
         #endregion
 
         #region Constructors
-        /// <summary>
-        /// Builds an empty warning body with an OK button.
-        /// </summary>
         public SafetyPopupControl()
         {
             this.SuspendLayout();
@@ -78,24 +66,12 @@ namespace GUIDeviceLibrary.SafetyPopup
         #endregion
 
         #region Properties
-        /// <summary>
-        /// Back colour binding.
-        /// </summary>
         public PropertyModel PSBackColor { get; } = new PropertyModel();
 
-        /// <summary>
-        /// Visibility binding.
-        /// </summary>
         public PropertyModel PSVisible { get; } = new PropertyModel();
 
-        /// <summary>
-        /// Widget identifier binding.
-        /// </summary>
         public PropertyModel PSWidgetIdentifer { get; } = new PropertyModel();
 
-        /// <summary>
-        /// Kind of hazard: the colour of the header.
-        /// </summary>
         public eSafetyType SafetyType
         {
             get { return this.safetyType; }
@@ -120,9 +96,6 @@ namespace GUIDeviceLibrary.SafetyPopup
             }
         }
 
-        /// <summary>
-        /// The buttons shown: OK, or Yes and No.
-        /// </summary>
         public ePopupButtonType PopupButtonType
         {
             get { return this.popupButtonType; }
@@ -135,36 +108,24 @@ namespace GUIDeviceLibrary.SafetyPopup
             }
         }
 
-        /// <summary>
-        /// The message, shown in the header.
-        /// </summary>
         public string Message
         {
             get { return this.labelMessage.Text; }
             set { this.labelMessage.Text = value; }
         }
 
-        /// <summary>
-        /// What the hazard is.
-        /// </summary>
         public string StatementOfHazard
         {
             get { return this.labelHazard.Text; }
             set { this.SetStatement(this.labelHazard, value); }
         }
 
-        /// <summary>
-        /// How to avoid the hazard.
-        /// </summary>
         public string StatementOfAvoidance
         {
             get { return this.labelAvoidance.Text; }
             set { this.SetStatement(this.labelAvoidance, value); }
         }
 
-        /// <summary>
-        /// What happens when the hazard is not avoided.
-        /// </summary>
         public string StatementOfConsequence
         {
             get { return this.labelConsequence.Text; }
@@ -173,9 +134,6 @@ namespace GUIDeviceLibrary.SafetyPopup
         #endregion
 
         #region Overriden Member Implementation
-        /// <summary>
-        /// The size that shows every statement whole at the proposed width.
-        /// </summary>
         public override Size GetPreferredSize(Size proposedSize)
         {
             int width = proposedSize.Width > 0 ? proposedSize.Width : this.Width;
@@ -183,9 +141,6 @@ namespace GUIDeviceLibrary.SafetyPopup
             return new Size(width, this.StatementsBottom(width) + GAP + BUTTON_SIZE.Height + MARGIN + borders);
         }
 
-        /// <summary>
-        /// Places the header, the statements one below the other and the buttons at the bottom right.
-        /// </summary>
         protected override void OnLayout(LayoutEventArgs e)
         {
             base.OnLayout(e);
@@ -242,9 +197,6 @@ namespace GUIDeviceLibrary.SafetyPopup
             this.PerformLayout();
         }
 
-        /// <summary>
-        /// Height of a statement wrapped at the width of the control (0 when empty).
-        /// </summary>
         private int StatementHeight(Label statement, int width)
         {
             if (string.IsNullOrEmpty(statement.Text))
@@ -255,9 +207,6 @@ namespace GUIDeviceLibrary.SafetyPopup
             return TextRenderer.MeasureText(statement.Text, statement.Font, proposed, TextFormatFlags.WordBreak).Height + 2;
         }
 
-        /// <summary>
-        /// Bottom of the last statement at that width.
-        /// </summary>
         private int StatementsBottom(int width)
         {
             int bottom = HEADER_HEIGHT + MARGIN;

@@ -13,38 +13,20 @@ namespace Operate.MonitoringServices
     {
         #region Fields
 
-        /// <summary>
-        /// The device that owns the service.
-        /// </summary>
         private readonly IDeviceBrick owner;
 
-        /// <summary>
-        /// Set by Stop to end the loop.
-        /// </summary>
         private readonly ManualResetEvent stopRequested = new ManualResetEvent(false);
 
-        /// <summary>
-        /// The wait between two steps, in milliseconds.
-        /// </summary>
         private int waitTime = 1000;
 
-        /// <summary>
-        /// The thread running the loop.
-        /// </summary>
         private Thread thread;
 
-        /// <summary>
-        /// The arguments given to Start.
-        /// </summary>
         private object[] arguments;
 
         #endregion
 
         #region Constructor
 
-        /// <summary>
-        /// Creates the service of the device.
-        /// </summary>
         protected OperateMonitoringService(IDeviceBrick owner)
         {
             this.owner = owner;
@@ -54,9 +36,6 @@ namespace Operate.MonitoringServices
 
         #region Properties
 
-        /// <summary>
-        /// True while the loop runs.
-        /// </summary>
         public bool IsRunning
         {
             get { return this.thread != null; }
@@ -66,42 +45,27 @@ namespace Operate.MonitoringServices
 
         #region Overridables
 
-        /// <summary>
-        /// Sets the wait between two steps.
-        /// </summary>
         protected void ChangeWaitTime(int milliseconds)
         {
             this.waitTime = milliseconds;
         }
 
-        /// <summary>
-        /// Runs before the loop; false does not start it.
-        /// </summary>
         public virtual bool BeforeRun(params object[] arguments)
         {
             return true;
         }
 
-        /// <summary>
-        /// Runs after the loop ended.
-        /// </summary>
         public virtual object[] AfterRun(bool interrupted, params object[] arguments)
         {
             return null;
         }
 
-        /// <summary>
-        /// One cycle of the service.
-        /// </summary>
         protected abstract void DoOneStep();
 
         #endregion
 
         #region Start and stop
 
-        /// <summary>
-        /// Runs BeforeRun, then starts the loop on a background thread.
-        /// </summary>
         public void Start(params object[] arguments)
         {
             if (this.IsRunning || !this.BeforeRun(arguments))
@@ -114,9 +78,6 @@ namespace Operate.MonitoringServices
             this.thread.Start();
         }
 
-        /// <summary>
-        /// Ends the loop, waits for it, then runs AfterRun(true).
-        /// </summary>
         public void Stop()
         {
             if (!this.IsRunning)
@@ -129,9 +90,6 @@ namespace Operate.MonitoringServices
             this.AfterRun(true, this.arguments);
         }
 
-        /// <summary>
-        /// The loop: DoOneStep every wait time; a failing step is notified as an error.
-        /// </summary>
         private void Run()
         {
             do

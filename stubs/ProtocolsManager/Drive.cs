@@ -11,18 +11,12 @@ namespace DriveStandIn
     {
         #region Fields
 
-        /// <summary>
-        /// The registers written so far; an unwritten address reads 0.
-        /// </summary>
         private readonly Dictionary<ushort, ushort> registers = new Dictionary<ushort, ushort>();
 
         #endregion
 
         #region Constructor
 
-        /// <summary>
-        /// Creates the drive answering at the slave address.
-        /// </summary>
         public Drive(byte slaveAddress)
         {
             this.SlaveAddress = slaveAddress;
@@ -32,14 +26,8 @@ namespace DriveStandIn
 
         #region Properties
 
-        /// <summary>
-        /// The slave address the drive answers at.
-        /// </summary>
         public byte SlaveAddress { get; }
 
-        /// <summary>
-        /// The register at the address; each write is printed.
-        /// </summary>
         public ushort this[ushort address]
         {
             get

@@ -1,9 +1,6 @@
 // Stand-in for the host framework: the protocols manager's port (lock, connections, communication services).
 namespace DD.ProtMgr.Architecture
 {
-    /// <summary>
-    /// The port of the protocols manager that talks to the drive.
-    /// </summary>
     public interface IProtocolsManagerPort
     {
         /// <summary>
@@ -21,19 +18,10 @@ namespace DD.ProtMgr.Architecture
         /// </summary>
         object[] ExecuteCommunicationService(string serviceId, object[] arguments);
 
-        /// <summary>
-        /// Stores the timeout flag.
-        /// </summary>
         void SetTimeoutFlag(bool flag);
 
-        /// <summary>
-        /// The stored timeout flag.
-        /// </summary>
         bool TimeoutFlag { get; }
 
-        /// <summary>
-        /// The id of the working physical protocol.
-        /// </summary>
         string GetWorkingPhysicalProtocol();
 
         /// <summary>
@@ -46,9 +34,6 @@ namespace DD.ProtMgr.Architecture
         /// </summary>
         object[] Connect(byte address, int timeout);
 
-        /// <summary>
-        /// Closes the connection.
-        /// </summary>
         void Disconnect(string connectionId, int timeout);
     }
 }

@@ -6,60 +6,30 @@ using DriveStandIn;
 
 namespace DD.ProtMgr.Architecture
 {
-    /// <summary>
-    /// The protocols manager: connections to the drive and its register reads and writes.
-    /// </summary>
     public class ProtocolsManager : IProtocolsManagerPort
     {
         #region Fields
 
-        /// <summary>
-        /// How long LockProtocol waits for another thread's lock, in milliseconds.
-        /// </summary>
         private const int LockTimeout = 5000;
 
-        /// <summary>
-        /// The drive behind the protocol.
-        /// </summary>
         private readonly Drive drive;
 
-        /// <summary>
-        /// The working physical protocol id.
-        /// </summary>
         private readonly string workingProtocolId;
 
-        /// <summary>
-        /// The slave address the user configured.
-        /// </summary>
         private readonly byte userSlaveAddress;
 
-        /// <summary>
-        /// The protocol lock.
-        /// </summary>
         private readonly object protocolLock = new object();
 
-        /// <summary>
-        /// The open connections.
-        /// </summary>
         private readonly HashSet<string> connections = new HashSet<string>();
 
-        /// <summary>
-        /// The open monitoring actions.
-        /// </summary>
         private readonly HashSet<string> monitorings = new HashSet<string>();
 
-        /// <summary>
-        /// The number of connections made, for their ids.
-        /// </summary>
         private int connectionCount;
 
         #endregion
 
         #region Constructor
 
-        /// <summary>
-        /// Creates the protocols manager in front of the drive.
-        /// </summary>
         public ProtocolsManager(Drive drive, string workingProtocolId, byte userSlaveAddress)
         {
             this.drive = drive;
@@ -71,26 +41,17 @@ namespace DD.ProtMgr.Architecture
 
         #region Properties
 
-        /// <summary>
-        /// The stored timeout flag.
-        /// </summary>
         public bool TimeoutFlag { get; private set; }
 
         #endregion
 
         #region Lock
 
-        /// <summary>
-        /// Takes the protocol lock; false when another thread keeps it.
-        /// </summary>
         public bool LockProtocol()
         {
             return Monitor.TryEnter(this.protocolLock, LockTimeout);
         }
 
-        /// <summary>
-        /// Releases the protocol lock when this thread holds it.
-        /// </summary>
         public void ReleaseProtocolLock()
         {
             if (Monitor.IsEntered(this.protocolLock))
@@ -103,25 +64,16 @@ namespace DD.ProtMgr.Architecture
 
         #region Connections
 
-        /// <summary>
-        /// The working physical protocol id.
-        /// </summary>
         public string GetWorkingPhysicalProtocol()
         {
             return this.workingProtocolId;
         }
 
-        /// <summary>
-        /// The user's connection info: { (byte) slave address }.
-        /// </summary>
         public object[] GetUserConnectionInfoAsObjects()
         {
             return new object[] { this.userSlaveAddress };
         }
 
-        /// <summary>
-        /// Connects to the slave address: { connection id } when the drive answers there, else null.
-        /// </summary>
         public object[] Connect(byte address, int timeout)
         {
             if (address != this.drive.SlaveAddress)
@@ -136,9 +88,6 @@ namespace DD.ProtMgr.Architecture
             }
         }
 
-        /// <summary>
-        /// Closes the connection.
-        /// </summary>
         public void Disconnect(string connectionId, int timeout)
         {
             lock (this.connections)
@@ -147,9 +96,6 @@ namespace DD.ProtMgr.Architecture
             }
         }
 
-        /// <summary>
-        /// Stores the timeout flag.
-        /// </summary>
         public void SetTimeoutFlag(bool flag)
         {
             this.TimeoutFlag = flag;
@@ -202,9 +148,6 @@ namespace DD.ProtMgr.Architecture
             }
         }
 
-        /// <summary>
-        /// True while the monitoring of that action is open.
-        /// </summary>
         public bool IsMonitoring(string actionId)
         {
             lock (this.monitorings)
@@ -213,9 +156,6 @@ namespace DD.ProtMgr.Architecture
             }
         }
 
-        /// <summary>
-        /// True when the connection is open.
-        /// </summary>
         private bool IsConnected(string connectionId)
         {
             lock (this.connections)

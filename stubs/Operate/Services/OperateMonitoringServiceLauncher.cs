@@ -9,14 +9,8 @@ namespace Operate.MonitoringServices.Services
     /// </summary>
     public class OperateMonitoringServiceLauncher : SynchronousService
     {
-        /// <summary>
-        /// The device whose monitoring service is launched.
-        /// </summary>
         private readonly IDeviceBrick owner;
 
-        /// <summary>
-        /// Creates the launcher of the device.
-        /// </summary>
         public OperateMonitoringServiceLauncher(string id, IDeviceBrick owner)
             : base(id, owner)
         {

@@ -5,24 +5,12 @@ using ParametersManager.Valorizations.Model;
 
 namespace ParametersManager.Architecture
 {
-    /// <summary>
-    /// The port of a parameter manager.
-    /// </summary>
     public interface IParametersManagerPort
     {
-        /// <summary>
-        /// The loaded models.
-        /// </summary>
         IList<IModel> GetModels();
 
-        /// <summary>
-        /// The model of that id, or null.
-        /// </summary>
         IModel GetModel(string id);
 
-        /// <summary>
-        /// The attribute at the path, or null when the path does not resolve to an attribute.
-        /// </summary>
         IAttribute GetAttribute(string path);
 
         /// <summary>

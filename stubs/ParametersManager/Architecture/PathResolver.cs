@@ -7,14 +7,8 @@ using ParametersManager.Valorizations.Parameters;
 
 namespace ParametersManager.Architecture
 {
-    /// <summary>
-    /// Resolves a path, part after part, each part KIND#id.
-    /// </summary>
     internal static class PathResolver
     {
-        /// <summary>
-        /// The model, configuration, group, parameter or attribute at the path, or null.
-        /// </summary>
         internal static object Resolve(IEnumerable<Valorizations.Model.IModel> models, string path)
         {
             object current = null;
@@ -37,9 +31,6 @@ namespace ParametersManager.Architecture
             return current;
         }
 
-        /// <summary>
-        /// The child of that kind and id under the current element (the model among the models for the first part).
-        /// </summary>
         private static object Step(IEnumerable<Valorizations.Model.IModel> models, object current, string kind, string id)
         {
             Valorizations.Model.Model model = current as Valorizations.Model.Model;

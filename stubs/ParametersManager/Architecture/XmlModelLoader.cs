@@ -9,9 +9,6 @@ using ParametersManager.Valorizations.Parameters;
 
 namespace ParametersManager.Architecture
 {
-    /// <summary>
-    /// Reads &lt;Model&gt; files: Configuration (nested), Parameter, Attribute, Group (nested), ParameterRef.
-    /// </summary>
     internal static class XmlModelLoader
     {
         #region Load
@@ -40,9 +37,6 @@ namespace ParametersManager.Architecture
 
         #region Elements
 
-        /// <summary>
-        /// Reads a configuration, its own attributes, its parameters and its nested configurations.
-        /// </summary>
         private static Configuration ReadConfiguration(XmlElement element, Valorizations.Model.Model model, string parentPath)
         {
             Configuration configuration = new Configuration(element.GetAttribute("Id"), model, parentPath);
@@ -71,9 +65,6 @@ namespace ParametersManager.Architecture
             return configuration;
         }
 
-        /// <summary>
-        /// Reads an attribute: Id, Type (default String), Value (default: the type's default), Labels.
-        /// </summary>
         private static ExtendedAttribute ReadAttribute(XmlElement element)
         {
             string id = element.GetAttribute("Id");
@@ -95,9 +86,6 @@ namespace ParametersManager.Architecture
             }
         }
 
-        /// <summary>
-        /// Reads a group: its parameter references (the model's parameter objects) and its subgroups.
-        /// </summary>
         private static Group ReadGroup(XmlElement element, Valorizations.Model.Model model, string parentPath)
         {
             Group group = new Group(element.GetAttribute("Id"), parentPath);

@@ -13,33 +13,18 @@ namespace ParametersManager.Valorizations.Attributes
     {
         #region Fields
 
-        /// <summary>
-        /// The declared type.
-        /// </summary>
         private readonly Type type;
 
-        /// <summary>
-        /// The labels, or null.
-        /// </summary>
         private readonly string[] labels;
 
-        /// <summary>
-        /// Property attributes by name.
-        /// </summary>
         private readonly Dictionary<string, IAttribute> properties = new Dictionary<string, IAttribute>();
 
-        /// <summary>
-        /// The typed value.
-        /// </summary>
         private object value;
 
         #endregion
 
         #region Constructor
 
-        /// <summary>
-        /// Creates the attribute with the type's default value, then stores the given text (null keeps the default).
-        /// </summary>
         public ExtendedAttribute(string id, Type type, string value, string[] labels)
         {
             this.Id = id;
@@ -56,27 +41,15 @@ namespace ParametersManager.Valorizations.Attributes
 
         #region IAttribute
 
-        /// <summary>
-        /// The attribute id.
-        /// </summary>
         public string Id { get; }
 
-        /// <summary>
-        /// Raised when the value really changed.
-        /// </summary>
         public event IAttributeValueChangedHandler ValueChanged;
 
-        /// <summary>
-        /// The typed value.
-        /// </summary>
         public object AsObject()
         {
             return this.value;
         }
 
-        /// <summary>
-        /// The label of the value for a labelled attribute, otherwise the value as text.
-        /// </summary>
         public string AsString()
         {
             if (this.labels != null && !(this.value is string) && !(this.value is bool))
@@ -90,34 +63,22 @@ namespace ParametersManager.Valorizations.Attributes
             return this.AsDisplayedValue();
         }
 
-        /// <summary>
-        /// The value as a boolean.
-        /// </summary>
         public bool AsBoolean()
         {
             object converted;
             return this.value is bool ? (bool)this.value : ConvertTo(this.value, typeof(bool), null, out converted) && (bool)converted;
         }
 
-        /// <summary>
-        /// The value as an int.
-        /// </summary>
         public int AsInt()
         {
             return Convert.ToInt32(this.value, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>
-        /// The value as a double.
-        /// </summary>
         public double AsDouble()
         {
             return Convert.ToDouble(this.value, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>
-        /// The value in lower-case hex, no prefix.
-        /// </summary>
         public string AsHexString()
         {
             switch (this.value)
@@ -133,9 +94,6 @@ namespace ParametersManager.Valorizations.Attributes
             }
         }
 
-        /// <summary>
-        /// The bytes of the typed value (UTF8 for a string).
-        /// </summary>
         public byte[] AsBytes()
         {
             switch (this.value)
@@ -157,17 +115,11 @@ namespace ParametersManager.Valorizations.Attributes
             }
         }
 
-        /// <summary>
-        /// The plain value as text.
-        /// </summary>
         public string AsDisplayedValue()
         {
             return Convert.ToString(this.value, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>
-        /// Converts the value to the declared type and stores it; ValueChanged is raised on a real change.
-        /// </summary>
         public bool ChangeFrom(object sender, object value)
         {
             object converted;
@@ -184,17 +136,11 @@ namespace ParametersManager.Valorizations.Attributes
             return true;
         }
 
-        /// <summary>
-        /// Parses the text (a label text too) and stores it.
-        /// </summary>
         public bool ChangeFromString(object sender, string value)
         {
             return this.ChangeFrom(sender, value);
         }
 
-        /// <summary>
-        /// Parses the hex text (with or without 0x) and stores it.
-        /// </summary>
         public bool ChangeFromHexString(object sender, string hex)
         {
             string digits = hex.Trim();
@@ -207,9 +153,6 @@ namespace ParametersManager.Valorizations.Attributes
                 && this.ChangeFrom(sender, number);
         }
 
-        /// <summary>
-        /// The property attribute of that name, created on first ask as a Boolean false.
-        /// </summary>
         public IAttribute GetProperty(string name)
         {
             lock (this.properties)
@@ -228,9 +171,6 @@ namespace ParametersManager.Valorizations.Attributes
 
         #region Host side
 
-        /// <summary>
-        /// Raises ValueChanged (the host re-raises it when it refreshes a model).
-        /// </summary>
         internal void RaiseValueChanged(object sender)
         {
             IAttributeValueChangedHandler handler = this.ValueChanged;
@@ -244,9 +184,6 @@ namespace ParametersManager.Valorizations.Attributes
 
         #region Conversion
 
-        /// <summary>
-        /// Converts a value to the declared type.
-        /// </summary>
         private bool TryConvert(object input, out object result)
         {
             return ConvertTo(input, this.type, this.labels, out result);

@@ -1,19 +1,10 @@
 // Stand-in for the host framework: the parameter manager's attribute contract (a typed value with events).
 namespace ParametersManager.Valorizations.Attributes
 {
-    /// <summary>
-    /// Handler of IAttribute.ValueChanged.
-    /// </summary>
     public delegate void IAttributeValueChangedHandler(object sender, IAttribute attribute);
 
-    /// <summary>
-    /// A typed value of a parameter or a configuration.
-    /// </summary>
     public interface IAttribute
     {
-        /// <summary>
-        /// The attribute id.
-        /// </summary>
         string Id { get; }
 
         /// <summary>
@@ -26,19 +17,10 @@ namespace ParametersManager.Valorizations.Attributes
         /// </summary>
         string AsString();
 
-        /// <summary>
-        /// The value as a boolean.
-        /// </summary>
         bool AsBoolean();
 
-        /// <summary>
-        /// The value as an int.
-        /// </summary>
         int AsInt();
 
-        /// <summary>
-        /// The value as a double.
-        /// </summary>
         double AsDouble();
 
         /// <summary>
@@ -77,9 +59,6 @@ namespace ParametersManager.Valorizations.Attributes
         /// </summary>
         IAttribute GetProperty(string name);
 
-        /// <summary>
-        /// Raised when the value really changed.
-        /// </summary>
         event IAttributeValueChangedHandler ValueChanged;
     }
 }

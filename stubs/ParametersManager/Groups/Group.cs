@@ -5,16 +5,10 @@ using ParametersManager.Valorizations.Parameters;
 
 namespace ParametersManager.Valorizations.Groups
 {
-    /// <summary>
-    /// A group: references to parameters of the model, and subgroups.
-    /// </summary>
     internal class Group : IGroup
     {
         #region Constructor
 
-        /// <summary>
-        /// Creates an empty group under the given path (the model's or the parent group's).
-        /// </summary>
         internal Group(string id, string parentPath)
         {
             this.Id = id;
@@ -27,49 +21,28 @@ namespace ParametersManager.Valorizations.Groups
 
         #region Properties
 
-        /// <summary>
-        /// The group id.
-        /// </summary>
         public string Id { get; }
 
-        /// <summary>
-        /// The group's path.
-        /// </summary>
         public string Path { get; }
 
-        /// <summary>
-        /// The parameters the group refers to.
-        /// </summary>
         internal List<IParameter> Parameters { get; }
 
-        /// <summary>
-        /// The subgroups.
-        /// </summary>
         internal List<Group> Subgroups { get; }
 
         #endregion
 
         #region Methods
 
-        /// <summary>
-        /// The parameters the group refers to.
-        /// </summary>
         public IParameter[] GetParameters()
         {
             return this.Parameters.ToArray();
         }
 
-        /// <summary>
-        /// The subgroups.
-        /// </summary>
         public IGroup[] GetSubgroups()
         {
             return this.Subgroups.ToArray<IGroup>();
         }
 
-        /// <summary>
-        /// The subgroup of that id at any depth (depth first), or null.
-        /// </summary>
         internal Group FindSubgroup(string id)
         {
             foreach (Group subgroup in this.Subgroups)

@@ -3,14 +3,8 @@ using ParametersManager.Valorizations.Parameters;
 
 namespace ParametersManager.Valorizations.Groups
 {
-    /// <summary>
-    /// A group of parameters of a model, with subgroups.
-    /// </summary>
     public interface IGroup
     {
-        /// <summary>
-        /// The group id.
-        /// </summary>
         string Id { get; }
 
         /// <summary>
@@ -18,14 +12,8 @@ namespace ParametersManager.Valorizations.Groups
         /// </summary>
         string Path { get; }
 
-        /// <summary>
-        /// The parameters the group refers to, in file order.
-        /// </summary>
         IParameter[] GetParameters();
 
-        /// <summary>
-        /// The subgroups, in file order.
-        /// </summary>
         IGroup[] GetSubgroups();
     }
 }

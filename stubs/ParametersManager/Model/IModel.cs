@@ -4,14 +4,8 @@ using ParametersManager.Valorizations.Groups;
 
 namespace ParametersManager.Valorizations.Model
 {
-    /// <summary>
-    /// A parameter model: configurations and groups.
-    /// </summary>
     public interface IModel
     {
-        /// <summary>
-        /// The model id.
-        /// </summary>
         string Id { get; }
 
         /// <summary>
