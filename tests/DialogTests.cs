@@ -90,7 +90,7 @@ namespace ATV212DriveV1Services.Tests
         private static Control[] All(Control c) => c.Controls.Cast<Control>().SelectMany(x => All(x).Prepend(x)).ToArray();
 
         // Opens a dialog; once it is shown, inspects it and clicks the button of that text (closes it if null).
-        private static object[] Answer(Func<object[]> open, string buttonText, Action<Form> inspect = null)
+        internal static object[] Answer(Func<object[]> open, string buttonText, Action<Form> inspect = null)
         {
             Exception error = null;
             int shown = 0;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using ATV212DriveV1Services.Common;
 using ATV212Example;
@@ -68,6 +69,26 @@ namespace ATV212DriveV1Services.Tests
             }
             Assert.Equal("InactiveSafetyWarningOkonly", shown);
             Assert.True(host.Parameters.GetParameter("UL").GetAttribute("Value").GetProperty("ReadOnly").AsBoolean());
+        }
+
+        [Fact]
+        public void UploadDeviceWhileOfflineConnectsReadsAndDisconnects()
+        {
+            Host host = new Host();
+            host["UL"] = 600;
+            List<string> steps = new List<string>();
+            host.Attribute(CommandTests.CONNEXION_STATUS).ValueChanged += (sender, attribute) => steps.Add(attribute.AsString());
+            Assert.Equal(true, host.Run("UploadDevice")[0]);
+            Assert.Equal("600", Get(host, "UL"));
+            Assert.Equal(new[] { "CONNECTING", "ONLINE", "DISCONNECTING", "OFFLINE" }, steps);
+            Assert.Null(host.Device.ProtocolsManager.ExecuteCommunicationService("Read", new object[] { "Connection1", (ushort)0x0012 }));
+        }
+
+        [Fact]
+        public void UploadDeviceWarnsWhenTheDriveDoesNotAnswer()
+        {
+            Host host = new Host(7);
+            Assert.Equal(false, DialogTests.Answer(() => host.Run("UploadDevice"), "OK", f => Assert.IsType<InactiveSafetyWarningOkonly>(f))[0]);
         }
 
         [Fact]

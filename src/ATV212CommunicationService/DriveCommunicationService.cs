@@ -9,7 +9,8 @@ namespace ATV212CommunicationService
 {
     /// <summary>
     /// Reads and writes the drive's registers through the device's protocols manager, on the
-    /// connection that BeforeConnectedMode opened. A parameter is addressed by its RegisterAddressP.
+    /// connection that BeforeConnectedMode opened or, with none, on one it opens as BeforeConnectedMode
+    /// does and closes on Disconnect. A parameter is addressed by its RegisterAddressP.
     /// </summary>
     public class DriveCommunicationService : ICommunicationService
     {
@@ -18,21 +19,32 @@ namespace ATV212CommunicationService
         private const string READ_SERVICE = "Read";
         private const string WRITE_SERVICE = "Write";
         private const string CHECK_PARAMETER = "F807";
+        private const string MODBUS_SL_ID = "59629a40-285f-11db-a98b-0800200c9a66";
+        private const int TIME_OUT = 30000;
         #endregion
 
         private readonly IProtocolsManagerPort protocolsManager;
         private readonly IATV212ParameterManagerPort parameterManager;
         private string connectionId;
+        private readonly bool ownConnection;
 
         #region Constructor
         /// <summary>
-        /// Opens the service on the connection id stored for the device.
+        /// Opens the service on the connection id stored for the device, or connects when none is stored.
         /// </summary>
         public DriveCommunicationService(IDeviceBrick device, string connectionId)
         {
             this.protocolsManager = device.ProtocolsManager;
             this.parameterManager = new ATV212ParameterManagerBrick(device.ParametersManager);
-            this.connectionId = connectionId;
+            this.ownConnection = string.IsNullOrEmpty(connectionId);
+            this.connectionId = this.ownConnection ? this.Connect() : connectionId;
+        }
+
+        private string Connect()
+        {
+            byte address = (this.protocolsManager.GetWorkingPhysicalProtocol() == MODBUS_SL_ID) ? (byte)this.protocolsManager.GetUserConnectionInfoAsObjects()[0] : (byte)248;
+            object[] result = this.protocolsManager.Connect(address, TIME_OUT);
+            return (result != null && result.Length != 0) ? (string)result[0] : null;
         }
         #endregion
 
@@ -64,10 +76,14 @@ namespace ATV212CommunicationService
         }
 
         /// <summary>
-        /// Ends this service's use of the connection; later reads and writes fail.
+        /// Ends this service's use of the connection, closing the one it opened; later reads and writes fail.
         /// </summary>
         public void Disconnect()
         {
+            if (this.ownConnection && this.connectionId != null)
+            {
+                this.protocolsManager.Disconnect(this.connectionId, TIME_OUT);
+            }
             this.connectionId = null;
         }
 

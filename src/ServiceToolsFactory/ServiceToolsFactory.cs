@@ -13,17 +13,13 @@ namespace ServiceToolsFactory
         private const string CONNEXION_ID_PATH = "MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#DeviceConnexionId|PRM#connexionId|ATB#value";
 
         /// <summary>
-        /// Returns the drive's communication service on the stored connection id, or null while no
-        /// connection is stored.
+        /// Returns the drive's communication service, on the stored connection id or, with none
+        /// stored, on a connection of its own.
         /// </summary>
         public static ICommunicationService GetCommonServiceToolsInstance(IDeviceBrick device)
         {
             IAttribute connexionId = device.ExtraDataParametersManager.GetAttribute(CONNEXION_ID_PATH);
-            if (connexionId == null || string.IsNullOrEmpty(connexionId.AsString()))
-            {
-                return null;
-            }
-            return new DriveCommunicationService(device, connexionId.AsString());
+            return new DriveCommunicationService(device, (connexionId == null) ? null : connexionId.AsString());
         }
     }
 }
