@@ -185,6 +185,13 @@ namespace ATV212DriveV1Services.Tests
             Assert.Equal("UL", host.Run("CheckParameters")[0]);
             Assert.Equal("NO", Get(host, "FE12"));
             Assert.Equal("0", Get(host, "UL"));
+
+            host["F701"] = 1;
+            host["tHr"] = 30;
+            Assert.Equal(true, host.Run("UploadDevice")[0]);
+            Assert.Equal(ConstantCommon.ERROR_NONE, host.Run("CheckParameters")[0]);
+            host["tHr"] = 31;
+            Assert.Equal("tHr", host.Run("CheckParameters")[0]);
         }
 
         [Fact]

@@ -416,7 +416,8 @@ namespace ATV212DriveV1Services.Common
 
         /// <summary>
         /// Reads each parameter from the drive, reporting progress under the title, and compares it
-        /// with the parameter's Value without changing it.
+        /// with the parameter's Value without changing it; while F701 is 1, an F701-dependent Value
+        /// is compared as the word that LaunchDownloadFromGroup writes for it.
         /// </summary>
         /// <returns>ConstantCommon.RESULT_TRUE when all agree, else the ids that differ or could not be read</returns>
         public string CheckParametersByMultipleRead(IList<IParameter> parameters, string progressTitle)
@@ -431,7 +432,13 @@ namespace ATV212DriveV1Services.Common
                 {
                     NotifyProgress(progressTitle, (uint)parameters.Count, ++current);
                 }
-                if ((!read || driveValue != ATV212ParameterManagerBrick.ConvertToUInt16(param.GetAttribute("Value"))) && !differences.Contains(param.Id))
+                ushort modelValue = ATV212ParameterManagerBrick.ConvertToUInt16(param.GetAttribute("Value"));
+                double val = 0;
+                if (this.F701DependentParams.Contains(param.Id) && this.F701_Param.GetAttribute("Value").AsHexString().Equals("1") && Double.TryParse(param.GetAttribute("Value").AsString(), out val))
+                {
+                    modelValue = (ushort)Math.Round(val * 100 / (FB58IntVal * 10));
+                }
+                if ((!read || driveValue != modelValue) && !differences.Contains(param.Id))
                 {
                     differences.Add(param.Id);
                 }
