@@ -2,7 +2,8 @@
  * The start: builds the host and reads commands from standard input, one a line:
  *   <service id> [args]      runs a service and prints what it returns
  *   drive <parameter> [value] reads or sets a register of the drive stand-in
- *   get <path> / set <path> <value>  reads or changes a model or environment attribute
+ *   get <path> / set <path> <value>  reads or changes a model or environment attribute; get adds
+ *                            " (read-only)" when the attribute is read-only
  *   dialog <id>              opens a dialog of the function module and prints its answer
  * The optional program argument is the user's slave address (the drive answers at 1).
  * A dialog that a service opens is printed with its texts and buttons; the next line names the
@@ -79,7 +80,7 @@ namespace ATV212Example
                 case "dialog":
                     return host.Kernel.ElementsProvider.GetElement<FunctionsManagerBrick>(Host.FUNCTIONS_BRICK_PATH).DisplayComplexDialogBox(words[1])[0].ToString();
                 case "get":
-                    return host.Attribute(words[1]).AsString();
+                    return host.Attribute(words[1]).AsString() + (host.Attribute(words[1]).GetProperty("ReadOnly").AsBoolean() ? " (read-only)" : "");
                 case "set":
                     return host.Attribute(words[1]).ChangeFromString(host, string.Join(" ", words.Skip(2))).ToString();
                 default:
