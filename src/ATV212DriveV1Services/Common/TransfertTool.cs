@@ -432,9 +432,10 @@ namespace ATV212DriveV1Services.Common
                 {
                     NotifyProgress(progressTitle, (uint)parameters.Count, ++current);
                 }
-                ushort modelValue = ATV212ParameterManagerBrick.ConvertToUInt16(param.GetAttribute("Value"));
+                IAttribute attributeParamValue = param.GetAttribute("Value");
+                ushort modelValue = ATV212ParameterManagerBrick.ConvertToUInt16(attributeParamValue);
                 double val = 0;
-                if (this.F701DependentParams.Contains(param.Id) && this.F701_Param.GetAttribute("Value").AsHexString().Equals("1") && Double.TryParse(param.GetAttribute("Value").AsString(), out val))
+                if (this.F701DependentParams.Contains(param.Id) && this.F701_Param.GetAttribute("Value").AsHexString().Equals("1") && Double.TryParse(attributeParamValue.AsString(), out val))
                 {
                     modelValue = (ushort)Math.Round(val * 100 / (FB58IntVal * 10));
                 }
