@@ -53,7 +53,7 @@ public class BitField
         {
             return false;
         }
-        int mask = (int)Math.Pow(2, byIndex);
+        uint mask = (uint)Math.Pow(2, byIndex);
         return (iValue & mask) == mask;
     }
 

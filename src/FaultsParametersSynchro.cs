@@ -53,6 +53,13 @@ public class FaultsParametersSynchro : TransfertService
 
     private void InitFaultList()
     {
+        this.m_ListFaults.Clear();
+        this.m_ListFC90xx.Clear();
+        this.m_ListFE1x.Clear();
+        this.m_ListFF4x.Clear();
+        this.m_ListFF5x.Clear();
+        this.m_ListFF6x.Clear();
+        this.m_ListFF7x.Clear();
         foreach (IModel model in this.device.ParametersManager.GetModels())
         {
             IConfiguration config = model.GetConfiguration(FaultsCte.GetConfRam());

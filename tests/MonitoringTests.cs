@@ -1,4 +1,5 @@
 using System.Threading;
+using ATV212DriveV1Services.Monitoring;
 using ATV212Example;
 using DD.ProtMgr.Architecture;
 using Xunit;
@@ -73,6 +74,13 @@ namespace ATV212DriveV1Services.Tests
             host.Run("Monitoring");
             Assert.Equal("0", Get(host, PARAMETER, "RAM", "FC90:5", "Status"));
 
+            CommandTests.Set(host, string.Format(PARAMETER, "RAM", "FF40", "Mnemo"), "");
+            MonitoreParametersDriveV1 withoutFF4 = new MonitoreParametersDriveV1(host.Device);
+            host["FC90"] = 5;
+            withoutFF4.Execute();
+            withoutFF4.Execute();
+            Assert.Equal("1", Get(host, PARAMETER, "RAM", "FC90:5", "Status"));
+
             CommandTests.Set(host, "MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#FCSStates|PRM#suspendDuringFCS|ATB#value", "True");
             host["FD00"] = 1;
             host.Run("Monitoring");
@@ -134,7 +142,7 @@ namespace ATV212DriveV1Services.Tests
         {
             Host host = CommandTests.Online();
             CommandTests.Set(host, string.Format(DEVICE_STATE, "MotorRunning"), "True");
-            host.Run("MotorRunningService");
+            Assert.Equal(true, host.Run("MotorRunningService")[0]);
             Assert.True(host.Parameters.GetParameter("F311").GetAttribute("Value").GetProperty("ReadOnly").AsBoolean());
             Assert.True(host.Parameters.GetParameter("F701").GetAttribute("Value").GetProperty("ReadOnly").AsBoolean());
 
@@ -157,6 +165,17 @@ namespace ATV212DriveV1Services.Tests
 
             Assert.Equal(true, host.Run("OperateMonitoringServiceLauncher", "false")[0]);
             Assert.False(protocols.IsMonitoring("MonitoreParameters"));
+
+            Assert.True(protocols.LockProtocol());
+            Assert.Equal(true, host.Run("OperateMonitoringServiceLauncher", "true")[0]);
+            Thread.Sleep(5500);
+            protocols.ReleaseProtocolLock();
+            for (int i = 0; i < 100 && !protocols.IsMonitoring("MonitoreParameters"); i++)
+            {
+                Thread.Sleep(20);
+            }
+            Assert.True(protocols.IsMonitoring("MonitoreParameters"));
+            Assert.Equal(true, host.Run("OperateMonitoringServiceLauncher", "false")[0]);
         }
     }
 }

@@ -44,9 +44,9 @@ namespace ATV212DriveV1Services.Tests
 
             Assert.Equal(true, host.Run("BeforeConnectedMode")[0]);
             host["F701"] = 1;
-            host["FB58"] = 20;
+            host["FB58"] = 30;
             Assert.Equal(true, host.Run("UploadDevice")[0]);
-            Assert.Equal("160", Get(host, "tHr"));
+            Assert.Equal("240", Get(host, "tHr"));
             Assert.Equal("A", Get(host, "tHr", "UnitId"));
             Assert.Equal("2", Get(host, "tHr", "DecimalNb"));
         }
@@ -99,10 +99,11 @@ namespace ATV212DriveV1Services.Tests
             SetValue(host, "F802", "9");
             SetValue(host, "F701", "1");
             SetValue(host, "tHr", "160");
+            SetValue(host, "FB58", "40");
             Assert.Equal(true, host.Run("DownloadDevice")[0]);
             Assert.Equal(700, host["UL"]);
             Assert.Equal(1, host["F701"]);
-            Assert.Equal(80, host["tHr"]);
+            Assert.Equal(40, host["tHr"]);
             Assert.Equal(0, host["F802"]);
 
             Assert.Equal(true, host.Run("BeforeConnectedMode")[0]);
@@ -157,6 +158,18 @@ namespace ATV212DriveV1Services.Tests
             SetValue(host, "F251", "60");
             Assert.Equal(true, host.Run("WriteSynchronizedParameter", "F251")[0]);
             Assert.Equal(30, host["F251"]);
+
+            SetValue(host, "FB58", "30");
+            Assert.Equal(true, host.Run("DownloadDriveParameters", "tHr")[0]);
+            Assert.Equal(40, host["tHr"]);
+            Assert.Equal(true, host.Run("WriteSynchronizedParameter", "F251")[0]);
+            Assert.Equal(20, host["F251"]);
+
+            SetValue(host, "FB58", "0");
+            Assert.Equal(false, host.Run("DownloadDriveParameters", "tHr")[0]);
+            Assert.Equal(false, host.Run("WriteSynchronizedParameter", "F251")[0]);
+            Assert.Equal(40, host["tHr"]);
+            Assert.Equal(20, host["F251"]);
         }
 
         [Fact]
@@ -187,6 +200,7 @@ namespace ATV212DriveV1Services.Tests
             Assert.Equal("0", Get(host, "UL"));
 
             host["F701"] = 1;
+            host["FB58"] = 30;
             host["tHr"] = 30;
             Assert.Equal(true, host.Run("UploadDevice")[0]);
             Assert.Equal(ConstantCommon.ERROR_NONE, host.Run("CheckParameters")[0]);

@@ -83,6 +83,8 @@ namespace ATV212DriveV1Services
             IParameter iParameter = (IParameter)arguments[0];
             if(this.communicationService == null)
                 transfertTool.GetCommunicationServiceInstance();
+            if(this.paramFB58 != null)
+                this.FB58Value = this.paramFB58.AsString();
             if (this.toUploadDownload.ContainsKey(iParameter.Id) && this.communicationService != null)
             {
                 //need update done before read parameter for checking the upload and download parameter values synchronization, othewise the check information is wrong.

@@ -67,12 +67,12 @@ namespace ATV212DriveV1DeviceServices.Operate
                 if (this.needConnection)
                 {
 
-                    this.OpenMonitoring();
+                    bool opened = this.OpenMonitoring();
                     foreach (IParameter parameter in OperateIOLIParameters.GetParameters())
                     {
                         parameter.GetAttribute("RegisterBit");
                     }
-                    this.needConnection = false;
+                    this.needConnection = !opened;
                 }
             }
         }
@@ -107,18 +107,18 @@ namespace ATV212DriveV1DeviceServices.Operate
         {
             if (this.socketOpened)
             {
-                try
+                if (this.protocolsManager.LockProtocol())
                 {
-                    if (this.protocolsManager.LockProtocol())
+                    try
                     {
                         Object[] result = this.protocolsManager.ExecuteCommunicationService("CloseMonitoring", new Object[] { SystemDeviceAddress, PortId, ATV212OperateMonitoringService.MonitoringParametersActionId });
                         this.timeout = (result == null);
                         this.socketOpened = false;
                     }
-                }
-                finally
-                {
-                    this.protocolsManager.ReleaseProtocolLock();
+                    finally
+                    {
+                        this.protocolsManager.ReleaseProtocolLock();
+                    }
                 }
             }
         }

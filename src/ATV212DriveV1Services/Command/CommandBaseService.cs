@@ -206,9 +206,8 @@ namespace ATV212DriveV1Services.Command
 
                 if (CmdValSetPoint != null)
                 {
-                    CmdVal = (ushort)(CmdValSetPoint.AsObject());
                     double SpdScale = 10;
-                    SpdScale = CmdVal * SpdScale;
+                    SpdScale = CmdValSetPoint.AsDouble() * SpdScale;
                     // Going through the text form means a product above 65535 fails TryParse,
                     // which sets CmdVal to 0. For example, 7000 times 10 = 70000 gives 0.
                     UInt16.TryParse(SpdScale.ToString(), out CmdVal);

@@ -1,7 +1,7 @@
 /*
  * Takes control of the connected drive: after opening communication, it reads F807 and then calls
  * SendCommandActiveReq, which writes F807 and sets bits 14 and 15 of the command word.
- * Communication is released on every path once the connection check passes. The single boolean
+ * Communication is released on every path. The single boolean
  * returned reports whether both steps succeeded.
  */
 using System;
@@ -66,10 +66,10 @@ namespace ATV212DriveV1Services.Command
                         return new object[] { false };
                     }
                 }
-                // Also reached when no communication service was obtained; vResult then stays
-                // false.
-                ReleaseCommunication();
             }
+            // Also reached when no communication service was obtained; vResult then stays
+            // false.
+            ReleaseCommunication();
             return new object[] { vResult };
         }
     }

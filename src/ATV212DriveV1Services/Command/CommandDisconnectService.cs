@@ -2,7 +2,7 @@
  * Hands control back to the drive. Once communication is open, it sends SendCommandInactiveReq,
  * which writes a zero command word, and only if that worked writes 1 to F807 through
  * WriteParamCMI. The returned boolean reflects the inactive request alone. Communication is
- * released whenever the connection check passes.
+ * released on every path.
  */
 using ArchitectureLayer.Services;
 using ATV212DriveV1Services.Common;
@@ -53,8 +53,8 @@ namespace ATV212DriveV1Services.Command
                         WriteParamCMI(1);
                     }
                 }
-                ReleaseCommunication();
             }
+            ReleaseCommunication();
             return new object[] { vResult };
         }
         #endregion

@@ -43,8 +43,8 @@ namespace ATV212DriveV1Services.Command
                     isFW = SendFwdRevCommand(isFW);
                                         
                 }
-                ReleaseCommunication();
             }
+            ReleaseCommunication();
             return new object[] { isFW };
         }
 

@@ -40,8 +40,8 @@ namespace ATV212DriveV1Services.Command
                     // variable then carries the write result.
                     isMotor2 = SendMotorSwitchingCommand(isMotor2);
                 }
-                ReleaseCommunication();
             }
+            ReleaseCommunication();
             return new object[] { isMotor2 };
         }
         #endregion

@@ -35,8 +35,8 @@ namespace ATV212DriveV1Services.Command
                 {
                     isMotor2 = SendMotorSwitchingCommand(true);
                 }
-                ReleaseCommunication();
             }
+            ReleaseCommunication();
             return new object[] { isMotor2 };
         }
 

@@ -1,8 +1,8 @@
 /*
  * Resets a drive fault only after the user confirms a safety dialog. With communication open, it
  * shows the ResetSafetyWarningId dialog through the function manager. When the answer is "1", it
- * calls SendResetCommand to pulse bit 13 of the command word. Communication is released whenever
- * the connection check passes.
+ * calls SendResetCommand to pulse bit 13 of the command word. Communication is released on every
+ * path.
  */
 using System;
 using ArchitectureLayer.Services;
@@ -63,8 +63,8 @@ namespace ATV212DriveV1Services.Command
                             vResult = SendResetCommand();
                     }
                 }
-                ReleaseCommunication();
             }
+            ReleaseCommunication();
             return new object[] { vResult };
         }
 

@@ -43,8 +43,8 @@ namespace ATV212DriveV1Services.Command
                     isRV = SendFwdRevCommand(true);
 
                 }
-                ReleaseCommunication();
             }
+            ReleaseCommunication();
             return new object[] { isRV };
         }
 

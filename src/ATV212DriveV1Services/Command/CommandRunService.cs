@@ -67,7 +67,7 @@ namespace ATV212DriveV1Services.Command
                         // This check runs only when the fault attribute exists. A true fault or
                         // local-stop value ends the execution with false before any command is
                         // sent.
-                        if (faultAttribute.AsObject().Equals(true) || (localStopAtt.AsObject()).Equals(true))
+                        if (faultAttribute.AsObject().Equals(true) || (localStopAtt != null && (localStopAtt.AsObject()).Equals(true)))
                         {
                             functionManager.DisplayComplexDialogBox("LocalStop", false);
                             ReleaseCommunication();
@@ -79,14 +79,13 @@ namespace ATV212DriveV1Services.Command
                     cmdVal = GetSpeed();
 
                     vResult = SendRunStopCommand(true);
-                    // vResult keeps only the FA01 write result; the run command's outcome is
-                    // overwritten. Example: a set point of 50 sends 500 to FA01, and SetSpeed
-                    // stores 50.0 back.
-                    vResult = WriteFREQCommand(cmdVal);
+                    // vResult is true only when both the run command and the FA01 write succeed.
+                    // Example: a set point of 50 sends 500 to FA01, and SetSpeed stores 50.0 back.
+                    vResult = WriteFREQCommand(cmdVal) && vResult;
                     SetSpeed(cmdVal);
                 }
-                ReleaseCommunication();
             }
+            ReleaseCommunication();
             return new object[] { vResult };
         }
         #endregion        

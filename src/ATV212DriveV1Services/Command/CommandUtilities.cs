@@ -98,9 +98,8 @@ namespace ATV212DriveV1Services.Command
         /// <returns>bit array  converted</returns>
         public static byte[] GetBytes(BitArray bits)
         {
-            // CopyTo packs eight bits per byte, so an array sized by the bit count leaves every
-            // byte after the first Count/8 at zero.
-            byte[] bytes = new byte[bits.Count];
+            // CopyTo packs eight bits per byte.
+            byte[] bytes = new byte[(bits.Count + 7) / 8];
             bits.CopyTo(bytes, 0);
             return bytes;
         }

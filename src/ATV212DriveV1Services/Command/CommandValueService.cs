@@ -45,8 +45,8 @@ namespace ATV212DriveV1Services.Command
                     isFW = WriteFREQCommand(cmdVal);
                     SetSpeed(cmdVal);
                 }
-                ReleaseCommunication();
             }
+            ReleaseCommunication();
             return new object[] { isFW };
         }
 

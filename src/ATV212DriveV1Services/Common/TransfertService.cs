@@ -142,7 +142,9 @@ namespace ATV212DriveV1Services.Common
 
 	        foreach (IDeviceBrick subDevice in device.SubDevices.Values)
 	        {
-		        ProtectionUnlock(subDevice, currentAction);
+		        object[] subRet = ProtectionUnlock(subDevice, currentAction);
+		        if ((subRet == null) || (subRet.Length == 0) || !(bool)subRet[0])
+			        ret = subRet;
 	        }	        
 	        return ret;
         }

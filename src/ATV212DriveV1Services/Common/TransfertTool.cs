@@ -283,6 +283,7 @@ namespace ATV212DriveV1Services.Common
                         isFromUpload.ChangeFrom(this, false);
                     }
                 }
+                int.TryParse(this.paramFB58.GetAttribute("Value").AsString(), NumberStyles.Any, CultureInfo.InvariantCulture, out this.FB58IntVal);
                 foreach (IParameter param in this.F701RelatedParams)
                 {
                     ushort readValue = 0;                    
@@ -336,6 +337,7 @@ namespace ATV212DriveV1Services.Common
         public bool LaunchDownloadFromGroup(IGroup group, string progressTitle)
         {
             bool res = true;
+            bool complete = true;
             IList<IParameter> writeList = group.GetParameters();
             if (writeList == null || writeList.Count < 1)
                 return false;
@@ -362,13 +364,13 @@ namespace ATV212DriveV1Services.Common
                             double val = 0;
                             bool b = Double.TryParse(attributeParamValue.AsString(), out val);
                             int f = 0;
-                            int.TryParse(this.FB58Value, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out f);
-                            if (b)
+                            int.TryParse(this.paramFB58.GetAttribute("Value").AsString(), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out f);
+                            if (b && f != 0)
                             {
                                 val = ((val * 100 / (f * 10)));
                                 value = (ushort)Math.Round(val);
                             }
-                            res = WriteParameter(param, value,true);
+                            res = b && f != 0 && WriteParameter(param, value,true);
                         }
                         else
                         {
@@ -387,9 +389,10 @@ namespace ATV212DriveV1Services.Common
                 {
                     NotifyProgress(progressTitle, (uint)parametersCount, currentParameter);
                 }
+                complete &= res;
             }
 
-            return res;
+            return complete;
         }
 
         public bool LaunchUploadFromList(IList<IParameter> parameterList)
@@ -424,6 +427,7 @@ namespace ATV212DriveV1Services.Common
         {
             List<string> differences = new List<string>();
             uint current = 0;
+            int.TryParse(this.paramFB58.GetAttribute("Value").AsString(), NumberStyles.Any, CultureInfo.InvariantCulture, out this.FB58IntVal);
             foreach (IParameter param in parameters)
             {
                 ushort driveValue = 0;

@@ -65,6 +65,7 @@ namespace ATV212DriveV1Services.Connect
             if (DowngradedCom(envPm) && DowngradedMode(envPm) == _DOWNLOAD_ONLY_MODE)
             {
                 kernel.ServicesManager.NotifyError(ErrorLevel.Error, Resources.ERROR_CONNECT_ABORTED_FIRMWARE_VERSION);
+                ChangeState(connectedAttr, 0u);
             }
             else
             {
@@ -78,7 +79,8 @@ namespace ATV212DriveV1Services.Connect
 
                 ChangeState(connectedAttr, connectResult ? 1u: 0u);
             
-                m_SystemDevice.FunctionManager.EnableFunctions("StoreConfService", "RestoreConfService");
+                if (connectResult)
+                    m_SystemDevice.FunctionManager.EnableFunctions("StoreConfService", "RestoreConfService");
             }
 
             if (!connectResult) // si erreur

@@ -77,14 +77,18 @@ namespace ATV212DriveV1Services.DeviceServices
             IParameter iParameter = (IParameter)arguments[0];
             if (this.communicationService == null)
                 transfertTool.GetCommunicationServiceInstance();
+            if (this.paramFB58 != null)
+                this.FB58Value = this.paramFB58.AsString();
             if (this.toUploadDownload.ContainsKey(iParameter.Id) && this.communicationService != null)
             {
                 IAttribute paramValue = iParameter.GetAttribute("Value");
                 //normalize the current parameter.
                 if (iParameter.Id.Equals("tHr"))
                 {
-                    tmpValue = Convert.ToDouble(paramValue.AsDouble() * 100 / (Convert.ToInt32(this.FB58Value)*10));
-                    bCommandSucceed = this.transfertTool.WriteParameter(iParameter, Convert.ToUInt16(Math.Round(tmpValue)), true);
+                    int FB58Value10 = 0;
+                    Int32.TryParse(this.FB58Value, out FB58Value10);
+                    tmpValue = Convert.ToDouble(paramValue.AsDouble() * 100 / (FB58Value10*10));
+                    bCommandSucceed = FB58Value10 != 0 && this.transfertTool.WriteParameter(iParameter, Convert.ToUInt16(Math.Round(tmpValue)), true);
                 }
                 else
                 {

@@ -41,6 +41,7 @@ namespace ATV212DriveV1Services.StatesSynchro
                     return result;
 
                 UpdateReadWriteState(GetMotorRunningState());
+                result[0] = true;
             }
 
             return result;

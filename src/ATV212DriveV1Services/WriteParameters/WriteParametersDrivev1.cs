@@ -75,6 +75,8 @@ namespace ATV212DriveV1Services.WriteParameters
 
             if (this.communicationService == null)
                 this.transfertTool.GetCommunicationServiceInstance();
+            if (this.paramFB58 != null)
+                this.FB58Value = this.paramFB58.AsString();
             if (this.toUploadDownload.ContainsKey(iParameter.Id) && this.communicationService != null)
             {
                 IAttribute paramValue = iParameter.GetAttribute("Value");
@@ -96,12 +98,12 @@ namespace ATV212DriveV1Services.WriteParameters
                             int FB58Value10 = 0;
                             bool isValid = double.TryParse(paramValue.AsString(), out tmpValue);
                             Int32.TryParse(this.FB58Value, out FB58Value10);
-                            if (isValid)
+                            if (isValid && FB58Value10 != 0)
                             {
                                 tmpValue = tmpValue * 100 / (FB58Value10 * 10);
                                 ushortValue = (ushort)Math.Round(tmpValue);
                             }
-                            bSucceed = this.transfertTool.WriteParameter(iParameter, ushortValue, true);
+                            bSucceed = isValid && FB58Value10 != 0 && this.transfertTool.WriteParameter(iParameter, ushortValue, true);
                         }
                         else
                         {
