@@ -29,18 +29,18 @@ namespace ATV212DriveV1Services.Command
         
         protected override object[] DoExecute(params object[] arguments)
         {
-            ParametersManagerBrick moduleDeviceParameterModel = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(MDL_ENVIRONMENT_PATH);
+            ParametersManagerBrick environmentParameterModel = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(MDL_ENVIRONMENT_PATH);
 
 
-            ParametersManagerBrick extractDataParameterModel = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(DEVICE_MODULE_PROVIDER);
+            ParametersManagerBrick deviceParameterModel = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(DEVICE_MODULE_PROVIDER);
 
             // Both paths are environment attributes: the command panel follows the device state.
             if (firstLoop)
             {
-                ATBResetCommandAllowed = (BooleanAttribute)moduleDeviceParameterModel.GetElement(COMMAND_PANEL_RESET_ALLOWED_ATTRIBUTE_PATH);
+                ATBResetCommandAllowed = (BooleanAttribute)environmentParameterModel.GetElement(COMMAND_PANEL_RESET_ALLOWED_ATTRIBUTE_PATH);
                 firstLoop = false;
             }
-            ATBResetCommandAllowed.ChangeFrom(this, moduleDeviceParameterModel.GetElement(STATE_FAULT_RESET_ALLOWED_ATTRIBUTE_PATH).AsBoolean());
+            ATBResetCommandAllowed.ChangeFrom(this, environmentParameterModel.GetElement(STATE_FAULT_RESET_ALLOWED_ATTRIBUTE_PATH).AsBoolean());
 
             bool runInfiniteLoop = true;
 

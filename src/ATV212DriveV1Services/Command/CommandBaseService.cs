@@ -376,10 +376,10 @@ namespace ATV212DriveV1Services.Command
 
             if (isSuccessfulyRead)
             {
-                ushort F331Value = 0;
-                if (transfertTool.ReadParameter("F311", ref F331Value))
+                ushort F311Value = 0;
+                if (transfertTool.ReadParameter("F311", ref F311Value))
                 {
-                    if (F331Value.Equals((ushort)1))
+                    if (F311Value.Equals((ushort)1))
                     {
                         if (commandForward != null)
                         {
@@ -387,7 +387,7 @@ namespace ATV212DriveV1Services.Command
                             commandForward.ChangeFrom(this, true);
                         }
                     }
-                    else if (F331Value.Equals((ushort)2))
+                    else if (F311Value.Equals((ushort)2))
                     {
                         if (commandReverse != null)
                         {

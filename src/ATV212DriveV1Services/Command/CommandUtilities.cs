@@ -67,16 +67,16 @@ namespace ATV212DriveV1Services.Command
         /// <returns>true if bit is activated; false otherwide</returns>
         public static bool GetBit(ushort commandWord, int index)
         {
-            bool commband = false;
+            bool bit = false;
             BitArray arrayControl = new BitArray(BitConverter.GetBytes(commandWord));
 
             if (arrayControl.Count >= index)
             {
                 // Uses the same bit numbering as SetBit: in 0xC000, bit 15 is true and bit 10 is
                 // false.
-                commband = arrayControl.Get(index);
+                bit = arrayControl.Get(index);
             }
-            return commband;
+            return bit;
         }
 
         /// <summary>

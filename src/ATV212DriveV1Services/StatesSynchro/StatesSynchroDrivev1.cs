@@ -174,10 +174,10 @@ namespace ATV212DriveV1Services.StatesSynchro
 		{
             System.Diagnostics.Stopwatch watch = new Stopwatch();
             watch.Start();
-			ushort F110Status = 0;
+			ushort FD01Status = 0;
 			ushort F700Status = 0;
 			bool result = false;
-			uint uintF110 = 0, uintF700 = 0;
+			uint uintFD01 = 0, uintF700 = 0;
             ushort Fd06Status = 0;
             ushort Fd07Status = 0;
 
@@ -192,16 +192,16 @@ namespace ATV212DriveV1Services.StatesSynchro
 
 				if (communicationService != null)
 				{
-					result = communicationService.ReadParameter("FD01", ref F110Status);
+					result = communicationService.ReadParameter("FD01", ref FD01Status);
                     var F700Read = communicationService.ReadParameter("F700", ref F700Status);
                     var Fd06Read = communicationService.ReadParameter("FD06", ref Fd06Status);
                     var Fd07Read = communicationService.ReadParameter("FD07", ref Fd07Status);
 
 					if (result)
-                        uint.TryParse(F110Status.ToString(), out uintF110);
+                        uint.TryParse(FD01Status.ToString(), out uintFD01);
 
 					if (result)
-						UpdateStatus(uintF110);
+						UpdateStatus(uintFD01);
 
                     if (F700Read)
                     {

@@ -76,10 +76,10 @@ namespace ATV212DriveV1Services.Upload
 
 						foreach (IModel model in models)
 						{
-							ParametersManager.Valorizations.Groups.IGroup motorTestGroup = model.GetGroup("ModbusSL_UploadDevice");
-                            if (motorTestGroup != null)
+							ParametersManager.Valorizations.Groups.IGroup uploadGroup = model.GetGroup("ModbusSL_UploadDevice");
+                            if (uploadGroup != null)
                             {
-                                complete &= transfertTool.LaunchUploadFromGroup(motorTestGroup, PROGRESS_TITLE);
+                                complete &= transfertTool.LaunchUploadFromGroup(uploadGroup, PROGRESS_TITLE);
                                 if (!complete)
 								{
                                     DisplayModalDialogBox(PROGRESS_TITLE, new object[] { false });
