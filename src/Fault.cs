@@ -50,9 +50,7 @@ public class Fault
 
     protected virtual ushort GetState()
     {
-        this.m_ParamFault.GetAttribute(FaultsCte.GetMnemo());
         IAttribute registerBit = this.m_ParamFault.GetAttribute(FaultsCte.GetRegisterBit());
-        this.m_ParamFault.GetAttribute(FaultsCte.GetCode());
         byte bitIndex = registerBit.AsBytes()[0];
         ushort parentValue = BitConverter.ToUInt16(this.m_ParentFault.GetAttribute(FaultsCte.GetValue()).AsBytes(), 0);
         return this.FaultStateToEnum(BitField.IsTrue(parentValue, bitIndex));

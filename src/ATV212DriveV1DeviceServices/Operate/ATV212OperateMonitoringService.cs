@@ -33,7 +33,7 @@ namespace ATV212DriveV1DeviceServices.Operate
         public ATV212OperateMonitoringService(IDeviceBrick serviceOwner) : base(serviceOwner)
         {
             this.currentDevice = serviceOwner;
-            this.protocolsManager = (this.currentDevice).ProtocolsManager;
+            this.protocolsManager = this.currentDevice.ProtocolsManager;
             this.needConnection = false;
             this.ChangeWaitTime(MonitoringWaitTime);
             this.mutex = new object();

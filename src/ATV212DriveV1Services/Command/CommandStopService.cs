@@ -48,7 +48,7 @@ namespace ATV212DriveV1Services.Command
                 InitCommunication();
                 // The running state comes from the extra-data attributes rather than from a drive
                 // parameter, and it is read again on each execution.
-                bool vOperationIsRunning = (bool)((IAttribute)systemDevice.ExtraDataParametersManager.GetElement("MDL#Environment|CFG#ATVCommandState|PRM#State_Running|ATB#command.state")).AsBoolean();
+                bool vOperationIsRunning = ((IAttribute)systemDevice.ExtraDataParametersManager.GetElement("MDL#Environment|CFG#ATVCommandState|PRM#State_Running|ATB#command.state")).AsBoolean();
 
                 if (vOperationIsRunning)
                 {

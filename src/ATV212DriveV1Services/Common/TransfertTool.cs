@@ -121,8 +121,6 @@ namespace ATV212DriveV1Services.Common
 
         public bool GetCommunicationServiceInstance()
         {
-            IAttribute att = connexionId;
-
             if (communicationService == null)
             {
                 communicationService = ServiceToolsFactory.ServiceToolsFactory.GetCommonServiceToolsInstance(device);

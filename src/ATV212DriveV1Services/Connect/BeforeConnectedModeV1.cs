@@ -39,7 +39,7 @@ namespace ATV212DriveV1Services.Connect
         {
             if (m_SystemDevice != null)
             {
-                isStandardModeAttr = (IAttribute)m_SystemDevice.ParentDevice.
+                isStandardModeAttr = m_SystemDevice.ParentDevice.
                    ParametersManager.GetAttribute("MDL#Topology|CFG#System_Current|"
                    + "CFG#Drive_Current|PRM#Drive_Identification|ATB#Drive_IsStandardMode");
                                            

@@ -112,8 +112,8 @@ namespace ATV212DriveV1Services.DataToPrint
             /// <returns>The result of parameters comparison.</returns>
             public override int Compare(IParameter x, IParameter y)
             {
-                IExtendedAttribute xMnemo = (IExtendedAttribute)x.GetAttribute("Mnemo");
-                IExtendedAttribute yMnemo = (IExtendedAttribute)y.GetAttribute("Mnemo");
+                IExtendedAttribute xMnemo = x.GetAttribute("Mnemo");
+                IExtendedAttribute yMnemo = y.GetAttribute("Mnemo");
 
                 if ((xMnemo != null) && (yMnemo != null))
                 {

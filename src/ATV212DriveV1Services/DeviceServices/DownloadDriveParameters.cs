@@ -87,7 +87,7 @@ namespace ATV212DriveV1Services.DeviceServices
                 {
                     int FB58Value10 = 0;
                     Int32.TryParse(this.FB58Value, out FB58Value10);
-                    tmpValue = Convert.ToDouble(paramValue.AsDouble() * 100 / (FB58Value10*10));
+                    tmpValue = paramValue.AsDouble() * 100 / (FB58Value10*10);
                     bCommandSucceed = FB58Value10 != 0 && this.transfertTool.WriteParameter(iParameter, Convert.ToUInt16(Math.Round(tmpValue)), true);
                 }
                 else

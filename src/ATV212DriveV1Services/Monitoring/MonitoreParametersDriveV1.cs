@@ -45,8 +45,7 @@ namespace ATV212DriveV1Services.Monitoring
             // Récuperation des références sur la management de paramètres
             // du catalogue 
             monitoringGroup = ATV212ParamMng.GetGroup(mnemoGroup);
-            IList<IParameter> lstParameters = new List<IParameter>();
-            lstParameters = monitoringGroup.GetParameters();
+            IList<IParameter> lstParameters = monitoringGroup.GetParameters();
             if (lstParameters != null)
             {
                 foreach (IParameter param in lstParameters)
@@ -57,7 +56,6 @@ namespace ATV212DriveV1Services.Monitoring
                         
                         // set config values if non-optimized variables are used. Since these will not be there in the drop
                         UpdateAttributeMinMax(param);
-                        IExtendedAttribute attributeAssignedByReflection = param.GetAttribute("Value");
                     }
                 }
             }

@@ -11,7 +11,6 @@ using ParametersManager.Valorizations.Configurations;
 using ParametersManager.Valorizations.Model;
 using ParametersManager.Valorizations.Attributes;
 using ARCH21=ArchitectureLayer.Architecture.Attributes;
-using System.Diagnostics;
 
 
 namespace ATV212DriveV1Services.StatesSynchro
@@ -172,8 +171,6 @@ namespace ATV212DriveV1Services.StatesSynchro
 
 		protected override object[] DoExecute(params object[] arguments)
 		{
-            System.Diagnostics.Stopwatch watch = new Stopwatch();
-            watch.Start();
 			ushort FD01Status = 0;
 			ushort F700Status = 0;
 			bool result = false;
@@ -219,11 +216,9 @@ namespace ATV212DriveV1Services.StatesSynchro
                         UpdateOperateIOLIParams("FD07", Fd07Status);
                     }
 
-                    result = GetCTRLParamStatus();
+                    GetCTRLParamStatus();
                     result = true;
 					transfertTool.Disconnect();
-                    watch.Stop();
-                    watch.Reset();
 					return new object[] { result };
 				}
 

@@ -75,9 +75,9 @@ namespace ATV212DriveV1Services.Synchronize
                         if (refIti < refAtt)
                         {
                             // switch
-                            System.Object it = attrList[i];
+                            IAttribute it = attrList[i];
                             attrList[i] = attrList[j];
-                            attrList[j] = (it as IAttribute);
+                            attrList[j] = it;
 
                             IParameter para = paramList[i];
                             paramList[i] = paramList[j];

@@ -49,7 +49,7 @@ namespace ATV212DriveV1Services.Upload
             // Retrieve current UC path and connexion state
             ParametersManagerBrick brick = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(BRICK_PATH);
             ParametersManager.Valorizations.Attributes.IAttribute connexionState = brick.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#ApplicativeStates|PRM#ConnexionStatus|ATB#value");
-            string ucPath = ((ParametersManager.Valorizations.Attributes.IAttribute)(object)brick.GetElement("MDL#Environment|CFG#States|CFG#ApplicativeStates|ATB#CurrentUC")).AsString();
+            string ucPath = brick.GetElement("MDL#Environment|CFG#States|CFG#ApplicativeStates|ATB#CurrentUC").AsString();
 
             if (communicationService == null)
             {
