@@ -249,12 +249,12 @@ namespace ATV212DriveV1Services.Command
             ushort cMIVal = 0;
 
             isOkToWrite = transfertTool.ReadParameter("F807", ref cMIVal);
-            command = CommandUtilities.SetBit(command, 10, false);
+            command = CommandUtilities.SetBit(command, ConstantATV212.CMD_RUNBIT, false);
             isOkToWrite = WriteCommand(command);
             if (isOkToWrite)
             {
-                command = CommandUtilities.SetBit(command, 15, false);
-                command = CommandUtilities.SetBit(command, 14, false);
+                command = CommandUtilities.SetBit(command, ConstantATV212.CMD_CBIT, false);
+                command = CommandUtilities.SetBit(command, ConstantATV212.CMD_FBIT, false);
                 isOkToWrite = WriteCommand(command);
 
                 if (isOkToWrite)
@@ -283,8 +283,8 @@ namespace ATV212DriveV1Services.Command
                 commandMotor2.ChangeFrom(this, false);
             }
 
-            command = CommandUtilities.SetBit(command, 15, true);
-            command = CommandUtilities.SetBit(command, 14, true);
+            command = CommandUtilities.SetBit(command, ConstantATV212.CMD_CBIT, true);
+            command = CommandUtilities.SetBit(command, ConstantATV212.CMD_FBIT, true);
             isOkToWrite = WriteParam("F807", valCMI);
             ///Enable MBComm Parameters check timer
             transfertTool.UpdateCommParameters(true, false);
@@ -317,16 +317,16 @@ namespace ATV212DriveV1Services.Command
             // When bits 14 and 15 are both clear, they are set and the protocol timeout is reset,
             // so a run or stop also takes control. Example: a read of 0 becomes 0xC400 for run; a
             // read of 0xC400 becomes 0xC000 for stop.
-            if (CommandUtilities.GetBit(commandWord, 15) == false && CommandUtilities.GetBit(commandWord, 14) == false)
+            if (CommandUtilities.GetBit(commandWord, ConstantATV212.CMD_CBIT) == false && CommandUtilities.GetBit(commandWord, ConstantATV212.CMD_FBIT) == false)
             {
-                commandWord = CommandUtilities.SetBit(commandWord, 15, true);
-                commandWord = CommandUtilities.SetBit(commandWord, 14, true);
+                commandWord = CommandUtilities.SetBit(commandWord, ConstantATV212.CMD_CBIT, true);
+                commandWord = CommandUtilities.SetBit(commandWord, ConstantATV212.CMD_FBIT, true);
 
                 ///Reset the Timer on FA00 Reception count.
                 transfertTool.ResetProtocolTimeout();
 
             }
-            commandWord = CommandUtilities.SetBit(commandWord, 10, cmd);
+            commandWord = CommandUtilities.SetBit(commandWord, ConstantATV212.CMD_RUNBIT, cmd);
 
             // The same word is written twice, and only the second result is kept.
             isSuccessfulyRead = WriteCommand(commandWord);
@@ -383,7 +383,7 @@ namespace ATV212DriveV1Services.Command
                     {
                         if (commandForward != null)
                         {
-                            commandWord = CommandUtilities.SetBit(commandWord, 9, false);
+                            commandWord = CommandUtilities.SetBit(commandWord, ConstantATV212.CMD_FWDREVCMD, false);
                             commandForward.ChangeFrom(this, true);
                         }
                     }
@@ -391,18 +391,18 @@ namespace ATV212DriveV1Services.Command
                     {
                         if (commandReverse != null)
                         {
-                            commandWord = CommandUtilities.SetBit(commandWord, 9, true);
+                            commandWord = CommandUtilities.SetBit(commandWord, ConstantATV212.CMD_FWDREVCMD, true);
                             commandReverse.ChangeFrom(this, true);
                         }
 
                     }
                     else if (cmd)
                     {
-                        commandWord = CommandUtilities.SetBit(commandWord, 9, true);
+                        commandWord = CommandUtilities.SetBit(commandWord, ConstantATV212.CMD_FWDREVCMD, true);
                     }
                     else
                     {
-                        commandWord = CommandUtilities.SetBit(commandWord, 9, false);
+                        commandWord = CommandUtilities.SetBit(commandWord, ConstantATV212.CMD_FWDREVCMD, false);
                     }
                 }
             }
@@ -430,12 +430,12 @@ namespace ATV212DriveV1Services.Command
             }
 
             //1: Valider la commande
-            commandWord = CommandUtilities.SetBit(commandWord, 10, false);
-            commandWord = CommandUtilities.SetBit(commandWord, 13, true);
+            commandWord = CommandUtilities.SetBit(commandWord, ConstantATV212.CMD_RUNBIT, false);
+            commandWord = CommandUtilities.SetBit(commandWord, ConstantATV212.CMD_FAULTRESET, true);
             WriteCommand(commandWord);
 
             //2: Remettre le bit a zero
-            commandWord = CommandUtilities.SetBit(commandWord, 13, false);
+            commandWord = CommandUtilities.SetBit(commandWord, ConstantATV212.CMD_FAULTRESET, false);
             bool vResult = WriteCommand(commandWord);
 
             //Update Value
@@ -464,8 +464,8 @@ namespace ATV212DriveV1Services.Command
                 return false;
             }
             //Validate command
-            commandWord = CommandUtilities.SetBit(commandWord, 10, false);
-            commandWord = CommandUtilities.SetBit(commandWord, 11, true);
+            commandWord = CommandUtilities.SetBit(commandWord, ConstantATV212.CMD_RUNBIT, false);
+            commandWord = CommandUtilities.SetBit(commandWord, ConstantATV212.CMD_COASTSTOP, true);
             isSuccessfulyRead = WriteCommand(commandWord);
             if (isSuccessfulyRead == false)
             {
@@ -492,7 +492,7 @@ namespace ATV212DriveV1Services.Command
                 return false;
             }
             //Set inhibit bit b11
-            CMI = CommandUtilities.SetBit(CMI, 11, active);
+            CMI = CommandUtilities.SetBit(CMI, ConstantATV212.CMI_FAULT_INHIBITION, active);
             //Write new value
             isOk = WriteParam("F807", CMI);
             if (!isOk)
@@ -506,7 +506,7 @@ namespace ATV212DriveV1Services.Command
                 return false;
             }
             //Verify if the bit was written correctly
-            if (CommandUtilities.GetBit(CMI, 11) != active)
+            if (CommandUtilities.GetBit(CMI, ConstantATV212.CMI_FAULT_INHIBITION) != active)
             {
                 isOk = false;
             }

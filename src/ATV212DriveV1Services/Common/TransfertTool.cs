@@ -462,9 +462,7 @@ namespace ATV212DriveV1Services.Common
             ushort value = 0;
             if (communicationService.ReadParameter("CMI", ref value) == false)
                 return false;
-            int eepromBitField = 1;
-
-            value = (ushort)(value | (ushort)Math.Pow(2, eepromBitField));
+            value = (ushort)(value | (ushort)Math.Pow(2, ConstantATV212.CMI_SAVE_TO_EEPROM_VALUE));
 
             return communicationService.WriteParameter("CMI", value);
         }
@@ -517,7 +515,7 @@ namespace ATV212DriveV1Services.Common
                     return false;
                 }
 
-                SetBits(ref cmiValue, 9, true);
+                SetBits(ref cmiValue, ConstantATV212.CMI_LOCK, true);
                 res = communicationService.WriteParameter("CMI", cmiValue);
                 if (!res)
                 {
@@ -548,7 +546,7 @@ namespace ATV212DriveV1Services.Common
                     return false;
                 }
 
-                SetBits(ref cmiValue, 9, false);
+                SetBits(ref cmiValue, ConstantATV212.CMI_LOCK, false);
 
                 res = communicationService.WriteParameter("CMI", cmiValue);
 

@@ -48,7 +48,7 @@ namespace ATV212DriveV1Services.Connect
                 ChangeState(messAtt, "");
                 ChangeState(iconAtt, @"Bitmaps\emptyIcon.png");
             }
-            ChangeState(connectedAtt, 3u);
+            ChangeState(connectedAtt, ConstantATV212.DISCONNECTING_STATE);
 
             if (motorAtt != null)
             {
@@ -62,7 +62,7 @@ namespace ATV212DriveV1Services.Connect
 
             pmBrick.parameterManagerPort.GetAttribute("MDL#Environment|CFG#States|CFG#AdditionnalStates|CFG#MessageStates|PRM#ProtectionRelock|ATB#value").ChangeFrom(this, true);
             ProtectionRelock(m_SystemDevice);
-            ChangeState(connectedAtt, 0u);
+            ChangeState(connectedAtt, ConstantATV212.DISCONNECTED_STATE);
 
             m_SystemDevice.FunctionManager.DisableFunctions("StoreConfService", "RestoreConfService");
 

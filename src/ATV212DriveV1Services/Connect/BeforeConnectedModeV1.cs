@@ -58,26 +58,26 @@ namespace ATV212DriveV1Services.Connect
 
             if (connectedAttr != null)
             {
-                ChangeState(connectedAttr, 2);
+                ChangeState(connectedAttr, ConstantATV212.CONNECTING_STATE);
             }
 			
 			ParametersManagerBrick envPm = kernel.ElementsProvider.GetElement<ParametersManagerBrick>(@"ATV212#SystemDeviceModule#SystemDeviceModule.CD.ExtraData.ParameterModel");
             if (DowngradedCom(envPm) && DowngradedMode(envPm) == _DOWNLOAD_ONLY_MODE)
             {
                 kernel.ServicesManager.NotifyError(ErrorLevel.Error, Resources.ERROR_CONNECT_ABORTED_FIRMWARE_VERSION);
-                ChangeState(connectedAttr, 0u);
+                ChangeState(connectedAttr, ConstantATV212.DISCONNECTED_STATE);
             }
             else
             {
                 
-                connectedAttr.ChangeFrom(this, 2u);
+                connectedAttr.ChangeFrom(this, ConstantATV212.CONNECTING_STATE);
 
                 // Connect
                 connectResult = Connect();
 
                 
 
-                ChangeState(connectedAttr, connectResult ? 1u: 0u);
+                ChangeState(connectedAttr, connectResult ? ConstantATV212.CONNECTED_STATE : ConstantATV212.DISCONNECTED_STATE);
             
                 if (connectResult)
                     m_SystemDevice.FunctionManager.EnableFunctions("StoreConfService", "RestoreConfService");

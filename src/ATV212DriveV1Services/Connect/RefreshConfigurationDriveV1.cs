@@ -61,9 +61,9 @@ namespace ATV212DriveV1Services.Connect
             // Communication Service Instance Initialisation
             if (communicationService == null)
             {
-                ChangeState(connectedAttr, 2u);
+                ChangeState(connectedAttr, ConstantATV212.CONNECTING_STATE);
                 transfertTool.GetCommunicationServiceInstance();
-                ChangeState(connectedAttr, 1u);
+                ChangeState(connectedAttr, ConstantATV212.CONNECTED_STATE);
             }
 
             // Rechecking the connection of the communication service

@@ -62,7 +62,7 @@ namespace ATV212DriveV1Services.Download
             motorRunningState = transfertTool.ReadParameter(@"FD01", ref commandWord);
             if (motorRunningState)
             {
-                motorRunningState = GetBit(commandWord, 10);
+                motorRunningState = GetBit(commandWord, ConstantATV212.FD01_RUNSTOP);
             }
             return motorRunningState;
 
@@ -137,9 +137,9 @@ namespace ATV212DriveV1Services.Download
 
             if (communicationService == null)
             {
-                ChangeState(connexionState, 2u);
+                ChangeState(connexionState, ConstantATV212.CONNECTING_STATE);
                 transfertTool.GetCommunicationServiceInstance();
-                ChangeState(connexionState, 1u);
+                ChangeState(connexionState, ConstantATV212.CONNECTED_STATE);
             }
 
             try
@@ -178,9 +178,9 @@ namespace ATV212DriveV1Services.Download
             {
                 if (communicationService != null)
                 {
-                    ChangeState(connexionState, 3u);
+                    ChangeState(connexionState, ConstantATV212.DISCONNECTING_STATE);
                     transfertTool.Disconnect();
-                    ChangeState(connexionState, 0u);
+                    ChangeState(connexionState, ConstantATV212.DISCONNECTED_STATE);
                 }
             }
 

@@ -53,9 +53,9 @@ namespace ATV212DriveV1Services.Upload
 
             if (communicationService == null)
             {
-                ChangeState(connexionState, 2u);
+                ChangeState(connexionState, ConstantATV212.CONNECTING_STATE);
                 transfertTool.GetCommunicationServiceInstance();
-                ChangeState(connexionState, 1u);
+                ChangeState(connexionState, ConstantATV212.CONNECTED_STATE);
             }
 
             try
@@ -105,9 +105,9 @@ namespace ATV212DriveV1Services.Upload
             {
 				if (communicationService != null)
 				{
-                    ChangeState(connexionState, 3u);
+                    ChangeState(connexionState, ConstantATV212.DISCONNECTING_STATE);
 					transfertTool.Disconnect();
-                    ChangeState(connexionState, 0u);
+                    ChangeState(connexionState, ConstantATV212.DISCONNECTED_STATE);
 				}
             }
 
