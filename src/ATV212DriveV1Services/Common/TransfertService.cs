@@ -107,7 +107,7 @@ namespace ATV212DriveV1Services.Common
             
             if ( functionsManagerList.Count > 0)
             {
-                result = (int)((object[])functionsManagerList[0].DisplayComplexDialogBox(_TransferInterruptionDangerScreenGuiId, userData))[0];
+                result = (int)functionsManagerList[0].DisplayComplexDialogBox(_TransferInterruptionDangerScreenGuiId, userData)[0];
             }
 
             return result;
