@@ -42,11 +42,6 @@ namespace ATV212DriveV1Services
                 this.isFromUploadDone = deviceParametersGroup.GetConfiguration(ATV212ParameterManagerBrick.CONFIGURATION_TYPE_INFO_CODE).GetAttribute(ATV212ParameterManagerBrick.ATTRIBUT_INFO_CODE_DONE);
                 this.isFromUpload = deviceParametersGroup.GetConfiguration(ATV212ParameterManagerBrick.CONFIGURATION_TYPE_INFO_CODE).GetAttribute(ATV212ParameterManagerBrick.ATTRIBUT_INFO_CODE_FROM_UPLOAD);
             }
-            if(this.paramFB58 != null)
-            {
-                this.FB58Value = this.paramFB58.AsString();
-            }
-
             IGroup groupe;
             foreach (IModel aModel in valuesManagerModels)
             {

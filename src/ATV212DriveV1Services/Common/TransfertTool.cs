@@ -51,7 +51,6 @@ namespace ATV212DriveV1Services.Common
         private IParameter paramCMod;
         private IParameter paramFMod;
         List<IParameter> F701RelatedParams;
-        private string FB58Value;
 
         private IAttribute isFromUpload;
         private IAttribute isFromUploadDone;
@@ -81,8 +80,6 @@ namespace ATV212DriveV1Services.Common
             this.F701_Param = this.ATV212ParamMng.GetParameter("F701");
             this.F701HexValue = this.F701_Param.GetAttribute("Value").AsHexString();
             this.paramFB58 = this.ATV212ParamMng.GetParameter("FB58");
-            this.FB58Value = this.paramFB58.GetAttribute("Value").AsString();
-            int.TryParse(this.FB58Value, NumberStyles.Any, CultureInfo.InvariantCulture, out this.FB58IntVal);
             this.paramF807 = this.ATV212ParamMng.GetParameter("F807");
 
             IConfiguration infoCode = device.ParametersManager.GetModel("DeviceParameters").GetConfiguration(ATV212ParameterManagerBrick.CONFIGURATION_TYPE_INFO_CODE);
@@ -281,7 +278,7 @@ namespace ATV212DriveV1Services.Common
                         isFromUpload.ChangeFrom(this, false);
                     }
                 }
-                int.TryParse(this.paramFB58.GetAttribute("Value").AsString(), NumberStyles.Any, CultureInfo.InvariantCulture, out this.FB58IntVal);
+                this.FB58IntVal = this.ParseFB58();
                 foreach (IParameter param in this.F701RelatedParams)
                 {
                     ushort readValue = 0;                    
@@ -361,8 +358,7 @@ namespace ATV212DriveV1Services.Common
                         {
                             double val = 0;
                             bool b = Double.TryParse(attributeParamValue.AsString(), out val);
-                            int f = 0;
-                            int.TryParse(this.paramFB58.GetAttribute("Value").AsString(), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out f);
+                            int f = this.ParseFB58();
                             if (b && f != 0)
                             {
                                 val = ((val * 100 / (f * 10)));
@@ -425,7 +421,7 @@ namespace ATV212DriveV1Services.Common
         {
             List<string> differences = new List<string>();
             uint current = 0;
-            int.TryParse(this.paramFB58.GetAttribute("Value").AsString(), NumberStyles.Any, CultureInfo.InvariantCulture, out this.FB58IntVal);
+            this.FB58IntVal = this.ParseFB58();
             foreach (IParameter param in parameters)
             {
                 ushort driveValue = 0;
@@ -447,6 +443,16 @@ namespace ATV212DriveV1Services.Common
                 }
             }
             return (differences.Count == 0) ? ConstantCommon.RESULT_TRUE : string.Join(", ", differences);
+        }
+
+        /// <summary>
+        /// FB58 as the model holds it now, 0 when it does not parse.
+        /// </summary>
+        private int ParseFB58()
+        {
+            int fb58 = 0;
+            int.TryParse(this.paramFB58.GetAttribute("Value").AsString(), NumberStyles.Any, CultureInfo.InvariantCulture, out fb58);
+            return fb58;
         }
 
         /// <summary>

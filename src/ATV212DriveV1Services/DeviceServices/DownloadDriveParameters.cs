@@ -35,11 +35,6 @@ namespace ATV212DriveV1Services.DeviceServices
                 this.isFromUpload = deviceParametersGroup.GetConfiguration("DeviceIdentificationData").GetAttribute("IsFromUpload");
             }
 
-            if(this.paramFB58 != null)
-            {
-                this.FB58Value = this.paramFB58.AsString();
-            }
-
             IGroup groupe;
             foreach (IModel aModel in valuesManagerModels)
             {

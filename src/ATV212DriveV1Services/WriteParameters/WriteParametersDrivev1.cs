@@ -39,11 +39,6 @@ namespace ATV212DriveV1Services.WriteParameters
                 this.isFromUpload = deviceParametersGroup.GetConfiguration("DeviceIdentificationData").GetAttribute("IsFromUpload");
             }
 
-            if (this.paramFB58 != null)
-            {
-                this.FB58Value = this.paramFB58.AsString();
-            }
-
             IGroup groupe;
             foreach (IModel aModel in valuesManagerModels)
             {
